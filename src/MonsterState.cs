@@ -1,0 +1,27 @@
+/// <summary>
+/// Base state; currentMonster stays null until GetCurrentMonster is called.
+/// </summary>
+public abstract class MonsterState
+{
+    protected Monster currentMonster;
+    
+    public virtual void Enter()
+    {
+
+    }
+
+    public virtual void Execute()
+    {
+
+    }
+
+    public virtual void Exit()
+    {
+
+    }
+
+    public virtual void GetCurrentMonster(Monster monster)
+    {
+        currentMonster = monster;
+    }
+}
