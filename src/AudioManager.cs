@@ -73,7 +73,7 @@ public class AudioManager : IAudioManager
     /// Paths containing "/SFX/" get the SFX volume and are fire-and-forget; anything else gets the
     /// music volume and is stored under its path unless isOneShot.
     /// </summary>
-    public void PlayAudio(string eventPath, bool isOneShot)
+    public void PlayAudio(string eventPath, bool isOneShot = false)
     {
         var result = m_fmodService.CreateEventInstance(eventPath);
         bool isSFX = IsSFX(eventPath);
@@ -116,7 +116,7 @@ public class AudioManager : IAudioManager
     /// A null path plays nothing; a non-SFX looping path already in the dictionary makes Add throw,
     /// since there is no duplicate check here.
     /// </summary>
-    public void Play3DAudio(string eventPath, Vector3 position, bool isOneShot)
+    public void Play3DAudio(string eventPath, Vector3 position, bool isOneShot = true)
     {
         if (eventPath != null)
         {
@@ -148,7 +148,7 @@ public class AudioManager : IAudioManager
     /// Matching compares only the text after the last '/' of eventPath, cut at the same offset in
     /// each key, so keys with a different folder length can miss or mis-match.
     /// </summary>
-    public void StopAudio(string eventPath, STOP_AUDIO_ACTION action)
+    public void StopAudio(string eventPath = "", STOP_AUDIO_ACTION action = STOP_AUDIO_ACTION.STOP_ALL)
     {
         
         // With REMOVE_FROM_LIST and no match, key stays empty and Remove is a no-op.

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using UnityEngine;
-using static SaveSystem;
+using SaveSystem;
 
 /// <summary>
 /// Main game manager, handles game state and loading of scenes
@@ -194,7 +194,7 @@ public class GameManager : IGameManager
         }
     }
 
-    private void OnPlayerLookTarget(GameObject target)
+    public void OnPlayerLookTarget(GameObject target)
     {
         // This will assign to the player() object to current player look object
         currentPlayerLookTarget = target;
@@ -340,6 +340,19 @@ public class GameManager : IGameManager
         await Task.Delay(TimeSpan.FromSeconds(0.01));
         Managers.Instance.m_GameManager.PlayerTransform.GetChild(0).gameObject.SetActive(true);
         Managers.Instance.m_UIManager.OnFadeIn(FADE_COLOR.BLACK);
+    }
+
+    /// <summary>
+    /// Waits until the room manager has completed its change of rooms, then calls the action with
+    /// the two values.
+    /// </summary>
+    public System.Collections.IEnumerator StartProgressWhenReady<T1, T2>(Action<T1, T2> action, T1 first, T2 second)
+    {
+        while (!m_RoomManager.Complete)
+        {
+            yield return null;
+        }
+        action(first, second);
     }
 
     public void ClearWayPointsAndDoors()

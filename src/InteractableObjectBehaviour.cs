@@ -91,7 +91,7 @@ public class InteractableObjectBehaviour : MonoBehaviour, IInteractable
             
             monsterActionParameters = new MonsterActionParameters(MonsterAction, Monsters, location, rotation, IsMonsterInIdleState);
 
-            var triggerMonsterAction = new Component.TriggerMonsterAction(Managers.Instance.m_EventManager, monsterActionParameters);
+            var triggerMonsterAction = new Component.TriggerMonsterAction(Managers.Instance.m_EventManager, monsterActionParameters, false);
 
             interactableObject.AddComponent(triggerMonsterAction);
         }
@@ -112,7 +112,7 @@ public class InteractableObjectBehaviour : MonoBehaviour, IInteractable
         {
             // DoorsToBeToggled must not be null when CanToggleDoorLock is set.
             var doorsToToggle = new List<IDoor>(DoorsToBeToggled.Cast<IDoor>());
-            var toggleDoorLockState = new Component.ToggleDoorLockState(doorsToToggle);
+            var toggleDoorLockState = new Component.ToggleDoorLockState(doorsToToggle, false);
             interactableObject.AddComponent(toggleDoorLockState);
         }
 
@@ -136,7 +136,7 @@ public class InteractableObjectBehaviour : MonoBehaviour, IInteractable
             }
 
             var playAudio = new Component.PlayAudio(Managers.Instance.m_AudioManager
-                , AudioEventPaths, StopOtherAmbienceTracks, StopEventPath, Play3DAudio, IsOneShot, position);
+                , AudioEventPaths, StopOtherAmbienceTracks, StopEventPath, Play3DAudio, IsOneShot, position, false);
             interactableObject.AddComponent(playAudio);
         }
     }

@@ -91,6 +91,6 @@ public class Item
 
     public void ActivatePlayer()
     {
-
+        Managers.Instance.m_GameManager.PlayerTransform.gameObject.SetActive(true);
     }
 }

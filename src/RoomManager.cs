@@ -45,14 +45,14 @@ public partial class RoomManager : IRoomManager
         {
             FilterScenesToBeUnloaded(roomsToBeUnloaded);
 
-            await SceneOperation(RoomManager.Operation.Unload, m_scenesToBeUnloaded);
+            await SceneOperation(Operation.Unload, m_scenesToBeUnloaded);
         }
 
         if (roomsToBeLoaded != null && roomsToBeLoaded.Count > 0)
         {
             FilterScenesToBeLoaded(roomsToBeLoaded);
 
-            await SceneOperation(RoomManager.Operation.Load, m_scenesToBeLoaded);
+            await SceneOperation(Operation.Load, m_scenesToBeLoaded);
         }
 
         this.Complete = true;
@@ -116,7 +116,7 @@ public partial class RoomManager : IRoomManager
         }
     }
 
-    private async Task SceneOperation(RoomManager.Operation operation, List<string> sceneList)
+    private async Task SceneOperation(Operation operation, List<string> sceneList)
     {
         // This short delay lets callers such as UI setup run before scene work starts.
         await Task.Delay(TimeSpan.FromSeconds(0.1));
@@ -146,7 +146,7 @@ public partial class RoomManager : IRoomManager
             }
 
             AsyncOperation currentOperatingScene;
-            if (operation == RoomManager.Operation.Unload)
+            if (operation == Operation.Unload)
             {
                 currentOperatingScene = SceneManager.UnloadSceneAsync(index);
             }
@@ -180,7 +180,7 @@ public partial class RoomManager : IRoomManager
         for (int i = 0; i < scenesUnderOperation.Count; i++)
         {
             scenesUnderOperation[i].allowSceneActivation = true;
-            if (i >= scenesUnderOperation.Count - 1 && operation == RoomManager.Operation.Load 
+            if (i >= scenesUnderOperation.Count - 1 && operation == Operation.Load 
                 && Managers.Instance.m_UIManager.m_NextScene == TRANSITION_TO.ACT_1 
                 && sceneList.Contains("Act I"))
             {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using SaveSystem;
-using SettingTables;
 using System;
 using System.Threading.Tasks;
 using UnityEngine;
@@ -582,7 +581,7 @@ public class UIManager : IUIManager
 
     public void PlayUICheckPointReachedAnimation() {
         
-        Component text = canvas.Find("HUD").Find("CheckpointPopup");
+        UnityEngine.Component text = canvas.Find("HUD").Find("CheckpointPopup");
             UIPopupBehaviour Uipopup = text.GetComponent<UIPopupBehaviour>();
             Uipopup.ResetAlpha();
 
@@ -593,7 +592,7 @@ public class UIManager : IUIManager
 
     public void PlayUIItemColletedAnimation() {
 
-        Component text = canvas.Find("HUD").Find("ItemPopup");
+        UnityEngine.Component text = canvas.Find("HUD").Find("ItemPopup");
             UIPopupBehaviour Uipopup = text.GetComponent<UIPopupBehaviour>();
             Uipopup.ResetAlpha();
 

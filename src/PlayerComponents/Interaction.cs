@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 using PlayerComponents;
-using RenvaVik.Patterns;
-using RenvaVik.InputSystem;
 using SaveSystem;
 
 namespace PlayerComponents
