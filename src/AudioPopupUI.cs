@@ -96,7 +96,7 @@ public class AudioPopupUI : IMenu
 
     private void InitAudioData()
     {              
-        AudioKorpusSliders = UITransform.GetComponentsInChildren<KorpusSliderBehaviour>();
+        AudioKorpusSliders = UITransform.GetComponentsInChildren<KorpusSliderBehaviour>(true);
 
         if (AudioKorpusSliders != null)
         {            

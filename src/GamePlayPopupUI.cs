@@ -110,14 +110,14 @@ public class GamePlayPopupUI : IMenu
 
     private void InitGamePlayData()
     {              
-        GamePlayToggles = UITransform.GetComponentsInChildren<Toggle>();
+        GamePlayToggles = UITransform.GetComponentsInChildren<Toggle>(true);
 
         if (GamePlayToggles != null)
         {            
             SettingsDataUIManager.Instance.initToggles(GamePlayToggles);                      
         }
 
-        GameplayKorpusSlider = UITransform.GetComponentsInChildren<KorpusSliderBehaviour>();
+        GameplayKorpusSlider = UITransform.GetComponentsInChildren<KorpusSliderBehaviour>(true);
 
         if (GameplayKorpusSlider != null)
         {            

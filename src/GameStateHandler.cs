@@ -165,7 +165,9 @@ public class GameStateHandler : IGameManagerComponent
                 // does not begin dead.
                 eventManager.TriggerEvent<float, float>(EVENT.CHANGE_PLAYER_HEALTH, 100f, unityService.GetDeltaTime());
                 eventManager.TriggerEvent<List<string>, List<string>>(EVENT.CHANGE_HOUSE_LAYOUT, gameManager.ScenesToLoadAtNewGame, gameManager.ScenesToUnloadAtNewGame);
-                eventManager.TriggerEvent<GAME_STATE>(EVENT.CHANGE_GAMESTATE, GAME_STATE.NEW_GAME);
+                // The new game starts once the room manager has loaded its scenes, so the loading
+                // screen shows their progress.
+                ManagersBehaviour.Instance.StartCoroutine(Managers.Instance.m_GameManager.StartProgressWhenReady<EVENT, GAME_STATE>(eventManager.TriggerEvent, EVENT.CHANGE_GAMESTATE, GAME_STATE.NEW_GAME));
                 break;
             case TRANSITION_TO.MAIN_MENU:
                 List<string> scenesToUnLoadToMainMenu = new List<string>();

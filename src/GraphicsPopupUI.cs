@@ -26,7 +26,7 @@ public class GraphicsPopupUI : IMenu
     /// SetValuesToDefault indexes this by dropdown position, so it needs at least as many entries
     /// as the popup has dropdowns.
     /// </summary>
-    private int[] DefaultGraphicValues = new int[] { 0, 2, 0 };
+    private int[] DefaultGraphicValues = new int[] { 0, 2, 0, 1 };
     private bool DefaultToggleValue = true;
     #endregion
     /// <summary>
@@ -107,7 +107,7 @@ public class GraphicsPopupUI : IMenu
     #region Init value
     private void InitGraphicData()
     {
-        GraphicDropdowns = UITransform.GetComponentsInChildren<Dropdown>();
+        GraphicDropdowns = UITransform.GetComponentsInChildren<Dropdown>(true);
         if (GraphicDropdowns != null)
         {
             // GetComponentsInChildren returns an empty array rather than null, so these checks
@@ -115,12 +115,12 @@ public class GraphicsPopupUI : IMenu
             SettingsDataUIManager.Instance.initDropdowns(GraphicDropdowns);
         }
 
-        GraphicKorpusSlider = UITransform.GetComponentsInChildren<KorpusSliderBehaviour>();
+        GraphicKorpusSlider = UITransform.GetComponentsInChildren<KorpusSliderBehaviour>(true);
         if(GraphicKorpusSlider != null)
         {
             SettingsDataUIManager.Instance.initKorpusSliders(GraphicKorpusSlider);
         }
-        GraphicToggles = UITransform.GetComponentsInChildren<Toggle>();
+        GraphicToggles = UITransform.GetComponentsInChildren<Toggle>(true);
         if (GraphicToggles != null)
         {
             SettingsDataUIManager.Instance.initToggles(GraphicToggles);

@@ -217,6 +217,7 @@ public class InteractableObjectBehaviour : MonoBehaviour, IInteractable
             if (IsCheckpoint)
             {
                 Managers.Instance.m_UIManager.UIPopupCheckpointReachedActivated = true;
+                Managers.Instance.m_UIManager.CheckForUIPopup();
                 Save();
             }
 
