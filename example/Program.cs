@@ -22,6 +22,13 @@ public static class Program
     private static readonly Stopwatch s_clock = Stopwatch.StartNew();
     private static long s_frames;
 
+    /// <summary>The material value `show` prints for each image effect.</summary>
+    private static readonly Dictionary<string, string> s_effectValues = new Dictionary<string, string>
+    {
+        { "PlayerDamageEffect", "_DamageMultiplier" }, { "BrightnessFilter", "_Brightness" }, { "DepthOfFieldEffect", "_FocusDistance" },
+        { "GameBoyFilter", "_0Filter" }, { "PixelatedEffect", "_XResolution" }, { "StaticDistortion", "_Distance" }
+    };
+
     public static void Main()
     {
         GameScenes.RegisterAll();
@@ -220,12 +227,65 @@ public static class Program
         if (player == null)
         {
             Console.WriteLine("player: none");
+            ShowMonsters();
+            ShowEffects();
             return;
         }
         Vector3 position = player.transform.position;
         CameraController camera = (CameraController)typeof(Player).GetField("m_cameraController", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(player.GetComponent<PlayerBehaviour>().Player);
         Transform target = camera.m_TargetTransform;
-        Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "player: position ({0:0.00}, {1:0.00}, {2:0.00}), facing {3:0}°, looking at {4}",
-            position.x, position.y, position.z, player.transform.eulerAngles.y, target == null ? "nothing" : target.name));
+        Stat health = player.GetComponent<PlayerBehaviour>().Player.Status.m_stats.First(stat => stat.m_StatType == StatType.Health);
+        Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "player: position ({0:0.00}, {1:0.00}, {2:0.00}), facing {3:0}°, looking at {4}, health {5:0.#}",
+            position.x, position.y, position.z, player.transform.eulerAngles.y, target == null ? "nothing" : target.name, health.m_CurrentValue));
+        ShowMonsters();
+        ShowEffects();
+    }
+
+    /// <summary>
+    /// The monsters the manager spawned: position, the ghost's alpha, the footprints left.
+    /// </summary>
+    private static void ShowMonsters()
+    {
+        foreach (GameObject monster in Managers.Instance.m_MonsterManager.Monsters.Where(monster => monster != null))
+        {
+            Vector3 at = monster.transform.position;
+            MonsterFade fade = monster.GetComponentInChildren<MonsterFade>(true);
+            FootprintMonster footprints = monster.GetComponent<FootprintMonster>();
+            Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "monster {0}: {1}, at ({2:0.00}, {3:0.00}, {4:0.00}){5}{6}{7}", monster.name,
+                monster.activeSelf ? "active" : "inactive", at.x, at.y, at.z,
+                fade == null ? "" : string.Format(CultureInfo.InvariantCulture, ", alpha {0:0.00}", fade.monsterMaterials[0].color.a),
+                footprints == null ? "" : ", footprints " + footprints.footprintList.Count,
+                monster.GetComponent<Soldier>() != null && monster.GetComponent<Animator>().GetBool("Aim") ? ", aiming" : ""));
+        }
+    }
+
+    /// <summary>
+    /// The values each image effect of an active camera last passed to its material, then the
+    /// props that move on their own (emission, tornado, window, navigation sources).
+    /// </summary>
+    private static void ShowEffects()
+    {
+        var values = new List<string>();
+        foreach (Camera camera in UnityEngine.Object.FindObjectsOfType<Camera>().Where(camera => camera.isActiveAndEnabled))
+        {
+            foreach (MonoBehaviour effect in camera.GetComponents<MonoBehaviour>())
+            {
+                FieldInfo field = effect.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).FirstOrDefault(info => info.FieldType == typeof(Material));
+                var material = field == null ? null : (Material)field.GetValue(effect);
+                if (material != null)
+                {
+                    string name = s_effectValues[effect.GetType().Name];
+                    values.Add(effect.GetType().Name + " " + name + "=" + material.GetFloat(name).ToString("0.###", CultureInfo.InvariantCulture));
+                }
+            }
+        }
+        Console.WriteLine("effects: " + string.Join(", ", values));
+        Console.WriteLine("scenes: " + string.Join(", ", Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name)));
+        var lamp = UnityEngine.Object.FindObjectOfType<EmissiveOscillator>();
+        var tornado = UnityEngine.Object.FindObjectOfType<RotateBugTornado>();
+        Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "props: lamp emission {0}, tornado turned {1:0}°, window {2}, navmesh sources {3} meshes {4} terrains",
+            lamp == null ? "off" : lamp.GetComponent<MeshRenderer>().material.GetColor("_Emission").r.ToString("0.00", CultureInfo.InvariantCulture),
+            tornado == null ? 0 : tornado.transform.eulerAngles.y, UnityEngine.Object.FindObjectOfType<BreakableWindow>() == null ? "gone" : "whole",
+            NavMeshSourceTag.m_Meshes.Count, NavMeshSourceTag.m_Terrains.Count));
     }
 }

@@ -90,7 +90,7 @@ public class LoadingScreenUI : IMenu
                     break;
                 default:
                     // the game play UI needs objects that are not available when starting from a checkpoint
-                    if (IsFinishLoadFromSaveFile || Managers.Instance.m_GameManager.NewGameState != GAME_STATE.NEW_GAME)
+                    if (IsFinishLoadFromSaveFile)
                     {
                         IsFinishLoadFromSaveFile = false;
                         return;
