@@ -94,19 +94,9 @@ namespace UnityEngine
             m_vectors[name] = value;
         }
 
-        public Vector4 GetVector(string name)
-        {
-            return m_vectors.TryGetValue(name, out Vector4 value) ? value : new Vector4(0f, 0f, 0f, 0f);
-        }
-
         public void SetTexture(string name, Texture value)
         {
             m_textures[name] = value;
-        }
-
-        public Texture GetTexture(string name)
-        {
-            return m_textures.TryGetValue(name, out Texture value) ? value : null;
         }
     }
 
