@@ -95,7 +95,10 @@ public static class Program
             switch (words[0])
             {
                 case "click":
-                    Click(argument);
+                    if (!Click(argument, RunFrames))
+                    {
+                        Console.WriteLine("no active UI element \"" + argument + "\"");
+                    }
                     break;
                 case "axis":
                     int split = argument.LastIndexOf(' ');
@@ -154,7 +157,7 @@ public static class Program
         }
     }
 
-    private static string PathOf(Transform transform)
+    public static string PathOf(Transform transform)
     {
         return transform.parent == null ? "/" + transform.name : PathOf(transform.parent) + "/" + transform.name;
     }
@@ -162,21 +165,21 @@ public static class Program
     /// <summary>
     /// As the engine's event system does on a mouse click: pointer enter, down, up (choosing the
     /// next option of a Dropdown), then exit, on the element's enabled handlers, with a frame
-    /// between each. No code listens to Button.onClick, so it is not raised.
+    /// between each; false when no active element under the canvas has that name (or path ending
+    /// "Parent/Name"). No code listens to Button.onClick, so it is not raised.
     /// </summary>
-    private static void Click(string name)
+    public static bool Click(string name, Action<int> runFrames)
     {
         Transform canvas = Canvas();
         Transform element = canvas == null ? null : Elements(canvas, name).FirstOrDefault();
         if (element == null)
         {
-            Console.WriteLine("no active UI element \"" + name + "\"");
-            return;
+            return false;
         }
         var data = new PointerEventData(null);
-        Send<IPointerEnterHandler>(element, handler => handler.OnPointerEnter(data));
-        Send<IPointerDownHandler>(element, handler => handler.OnPointerDown(data));
-        Send<IPointerUpHandler>(element, handler => handler.OnPointerUp(data));
+        Send<IPointerEnterHandler>(element, handler => handler.OnPointerEnter(data), runFrames);
+        Send<IPointerDownHandler>(element, handler => handler.OnPointerDown(data), runFrames);
+        Send<IPointerUpHandler>(element, handler => handler.OnPointerUp(data), runFrames);
         Dropdown dropdown = element.GetComponent<Dropdown>();
         if (dropdown != null && dropdown.isActiveAndEnabled)
         {
@@ -188,11 +191,12 @@ public static class Program
                 dropdown.value = 0;
             }
         }
-        RunFrames(1);
-        Send<IPointerExitHandler>(element, handler => handler.OnPointerExit(data));
+        runFrames(1);
+        Send<IPointerExitHandler>(element, handler => handler.OnPointerExit(data), runFrames);
+        return true;
     }
 
-    private static void Send<T>(Transform element, Action<T> call)
+    private static void Send<T>(Transform element, Action<T> call, Action<int> runFrames)
     {
         foreach (UnityEngine.Component component in element.GetComponents<UnityEngine.Component>())
         {
@@ -201,7 +205,7 @@ public static class Program
                 call(handler);
             }
         }
-        RunFrames(1);
+        runFrames(1);
     }
 
     /// <summary>

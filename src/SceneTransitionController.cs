@@ -3,8 +3,9 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Fades the "BlackScreen" panel's Image in code over one second of scaled time (every caller
-/// restores the time scale to 1 before a fade). A finished fade-out runs the triggered item's
-/// components and moves the game to the loading screen; a finished fade-in hides the panel.
+/// restores the time scale to 1 before a fade), with pausing blocked meanwhile. A finished
+/// fade-out runs the triggered item's components and moves the game to the loading screen; a
+/// finished fade-in hides the panel.
 /// </summary>
 public class SceneTransitionController : MonoBehaviour
 {
@@ -64,6 +65,15 @@ public class SceneTransitionController : MonoBehaviour
         Panel.color = new Color(color.r, color.g, color.b, Panel.color.a);
         m_targetAlpha = targetAlpha;
         m_isFading = true;
+        Managers.Instance.m_GameManager.m_InputHandler.IsInFadingState = true;
+    }
+
+    /// <summary>
+    /// A panel hidden in the middle of a fade no longer blocks pausing.
+    /// </summary>
+    private void OnDisable()
+    {
+        Managers.Instance.m_GameManager.m_InputHandler.IsInFadingState = false;
     }
 
     private void Update()
@@ -81,6 +91,7 @@ public class SceneTransitionController : MonoBehaviour
         }
 
         m_isFading = false;
+        Managers.Instance.m_GameManager.m_InputHandler.IsInFadingState = false;
         if (m_targetAlpha == 0f)
         {
             gameObject.SetActive(false);

@@ -1,7 +1,6 @@
 // Test helper: boots the game as example/Program.cs does (the "Managers" scene of GameScenes) with
 // fresh engine state and a fresh persistent data folder, and drives it: clicks, axes, frames.
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -9,7 +8,6 @@ using System.Reflection;
 using System.Threading;
 using PlayerComponents;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -116,63 +114,12 @@ public abstract class GameTest : IDisposable
     /// <summary>The open panels under the canvas, in order.</summary>
     protected static string[] OpenPanels => Canvas.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name).ToArray();
 
-    /// <summary>As Program.cs: pointer enter, down, up, exit on the first active UI element of that name (or "Parent/Name").</summary>
+    /// <summary>Clicks as the start's click command does.</summary>
     protected static void Click(string name)
     {
-        Transform element = Elements(Canvas, name).FirstOrDefault();
-        Assert.True(element != null, "no active UI element " + name + "; open: " + string.Join(", ", OpenPanels));
-        var data = new PointerEventData(null);
-        Send<IPointerEnterHandler>(element, h => h.OnPointerEnter(data));
-        Send<IPointerDownHandler>(element, h => h.OnPointerDown(data));
-        Send<IPointerUpHandler>(element, h => h.OnPointerUp(data));
-        var dropdown = element.GetComponent<UnityEngine.UI.Dropdown>();
-        if (dropdown != null && dropdown.isActiveAndEnabled)
-        {
-            int previous = dropdown.value;
-            dropdown.value = previous + 1;
-            if (dropdown.value == previous)
-            {
-                dropdown.value = 0;
-            }
-        }
-        Frames(1);
-        Send<IPointerExitHandler>(element, h => h.OnPointerExit(data));
+        Assert.True(Program.Click(name, Frames), "no active UI element " + name + "; open: " + string.Join(", ", OpenPanels));
     }
 
-    private static IEnumerable<Transform> Elements(Transform parent, string path)
-    {
-        foreach (Transform child in parent)
-        {
-            if (!child.gameObject.activeInHierarchy)
-            {
-                continue;
-            }
-            if (PathOf(child).EndsWith("/" + path))
-            {
-                yield return child;
-            }
-            foreach (Transform match in Elements(child, path))
-            {
-                yield return match;
-            }
-        }
-    }
-
-    private static string PathOf(Transform t) => t.parent == null ? "/" + t.name : PathOf(t.parent) + "/" + t.name;
-
-    private static void Send<T>(Transform element, Action<T> call)
-    {
-        foreach (UnityEngine.Component component in element.GetComponents<UnityEngine.Component>())
-        {
-            if (component is T handler && (!(component is Behaviour behaviour) || behaviour.isActiveAndEnabled))
-            {
-                call(handler);
-            }
-        }
-        Frames(1);
-    }
-
-    /// <summary>Sets an input axis (it holds until set again) and runs a frame.</summary>
     protected static void Axis(string name, float value, int frames = 1)
     {
         Input.SetAxis(name, value);
@@ -193,7 +140,7 @@ public abstract class GameTest : IDisposable
         {
             foreach (GameObject root in SceneManager.GetSceneAt(i).GetRootGameObjects())
             {
-                Transform match = root.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => PathOf(t).EndsWith("/" + name));
+                Transform match = root.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => Program.PathOf(t).EndsWith("/" + name));
                 if (match != null)
                 {
                     return match.gameObject;
