@@ -287,9 +287,13 @@ public static class Program
         Console.WriteLine("scenes: " + string.Join(", ", Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name)));
         var lamp = UnityEngine.Object.FindObjectOfType<EmissiveOscillator>();
         var tornado = UnityEngine.Object.FindObjectOfType<RotateBugTornado>();
+        if (tornado == null)
+        {
+            return;
+        }
         Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "props: lamp emission {0}, tornado turned {1:0}°, window {2}, navmesh sources {3} meshes {4} terrains",
             lamp == null ? "off" : lamp.GetComponent<MeshRenderer>().material.GetColor("_Emission").r.ToString("0.00", CultureInfo.InvariantCulture),
-            tornado == null ? 0 : tornado.transform.eulerAngles.y, UnityEngine.Object.FindObjectOfType<BreakableWindow>() == null ? "gone" : "whole",
+            tornado.transform.eulerAngles.y, UnityEngine.Object.FindObjectOfType<BreakableWindow>() == null ? "gone" : "whole",
             NavMeshSourceTag.m_Meshes.Count, NavMeshSourceTag.m_Terrains.Count));
     }
 }
