@@ -168,6 +168,41 @@ public class RuleTests : GameTest
     }
 
     [Fact]
+    public void Movement_CrouchLowersCameraAndColliderButNotStandingUpUnderAnObstacle()
+    {
+        NewGame();
+        CapsuleCollider capsule = PlayerObject.GetComponent<CapsuleCollider>();
+        float standing = Camera.localPosition.y;
+        Axis("Crouch", 1, 60);
+        Assert.True(Camera.localPosition.y < standing - 0.5f);
+        Assert.Equal(0.6f, capsule.height, 3);
+        var obstacle = new GameObject("Shelf");
+        obstacle.transform.position = PlayerObject.transform.position + Vector3.up * 1.2f;
+        obstacle.AddComponent<BoxCollider>().size = new Vector3(2, 0.2f, 2);
+        Axis("Crouch", 0, 60);
+        Assert.Equal(0.6f, capsule.height, 3);
+        UnityEngine.Object.Destroy(obstacle);
+        Frames(60);
+        Assert.Equal(2f, capsule.height, 3);
+        Assert.Equal(standing, Camera.localPosition.y, 2);
+    }
+
+    [Fact]
+    public void Crosshair_ChangesOverInteractablesAndLockedDoors()
+    {
+        NewGame();
+        var crosshair = Canvas.Find("HUD/Crosshair").GetComponent<UnityEngine.UI.Image>();
+        Sprite aimless = crosshair.sprite;
+        LookAt(Find("Note").transform.position);
+        Assert.Equal("InteractionCrosshair", crosshair.sprite.name);
+        Teleport(new Vector3(0, 0.05f, -2.5f));
+        LookAt(Find("Handle").transform.position);
+        Assert.Equal("LockedDoorCrosshair", crosshair.sprite.name);
+        LookAt(Find("Wall_South").transform.position);
+        Assert.Equal(aimless, crosshair.sprite);
+    }
+
+    [Fact]
     public void Status_SprintDrainsStaminaUntilTiredThenRecoversAfterThreshold()
     {
         NewGame();
