@@ -280,11 +280,6 @@ namespace UnityEngine
             m_floats[name] = value;
         }
 
-        public float GetFloat(string name)
-        {
-            return m_floats.TryGetValue(name, out float value) ? value : 0f;
-        }
-
         public void SetTrigger(string name)
         {
             m_bools[name] = true;
