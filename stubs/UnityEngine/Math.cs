@@ -204,8 +204,6 @@ namespace UnityEngine
         }
 
         public static implicit operator Vector4(Vector2 v) => new Vector4(v.x, v.y, 0, 0);
-
-        public override string ToString() => $"({x:F2}, {y:F2}, {z:F2}, {w:F2})";
     }
 
     /// <summary>A rotation.</summary>
