@@ -65,7 +65,7 @@ public class SceneTransitionController : MonoBehaviour
         Panel.color = new Color(color.r, color.g, color.b, Panel.color.a);
         m_targetAlpha = targetAlpha;
         m_isFading = true;
-        Managers.Instance.m_GameManager.m_InputHandler.IsInFadingState = true;
+        Managers.Instance.m_GameManager.m_InputHandler.IsInFadingState = isActiveAndEnabled;
     }
 
     /// <summary>
@@ -83,6 +83,8 @@ public class SceneTransitionController : MonoBehaviour
             return;
         }
 
+        // Set only while the fade steps: a fade started behind a closed panel blocks nothing.
+        Managers.Instance.m_GameManager.m_InputHandler.IsInFadingState = true;
         float alpha = Mathf.MoveTowards(Panel.color.a, m_targetAlpha, Time.deltaTime / FadeDuration);
         SetAlpha(alpha);
         if (alpha != m_targetAlpha)
