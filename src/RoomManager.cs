@@ -192,6 +192,7 @@ public partial class RoomManager : IRoomManager
     void CloseLoadingScreen()
     {
         Managers.Instance.m_EventManager.TriggerEvent(EVENT.CLOSE_UI);
+        Managers.Instance.m_EventManager.TriggerEvent<GAME_STATE>(EVENT.CHANGE_GAMESTATE, GAME_STATE.MAIN_GAME);
     }
     void UpdateLoadingValue(int i, int sceneCount)
     {

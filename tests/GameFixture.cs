@@ -155,7 +155,7 @@ public abstract class GameTest : IDisposable
     protected static Transform Camera => PlayerObject.transform.GetChild(0);
     protected static Stat Stat(StatType type) => Player.Status.m_stats.First(s => s.m_StatType == type);
 
-    /// <summary>Clicks Play and runs until the game is in MAIN_GAME with the HUD open in "Act I".</summary>
+    /// <summary>Clicks Play and runs until the game is in MAIN_GAME with the HUD open in "Act 0".</summary>
     protected static void NewGame()
     {
         Click("Play");

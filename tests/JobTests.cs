@@ -19,14 +19,14 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job02_NewGame_LoadsActOneAndOpensHud()
+    public void Job02_NewGame_LoadsTheLevelAndOpensHud()
     {
         Click("Play");
         Assert.True(Until(() => IsOpen("LoadingScreen")));
         InGame();
         Assert.Equal(new[] { "HUD" }, OpenPanels);
         Assert.Equal(GAME_STATE.MAIN_GAME, State);
-        Assert.Equal("Act I", PlayerObject.scene.name);
+        Assert.Equal("Act 0", PlayerObject.scene.name);
         Assert.Equal(1, Started("event:/SFX/Menu/NEW_GAME"));
     }
 
@@ -104,7 +104,7 @@ public class JobTests : GameTest
         Assert.True(Find("CheckpointPopup").activeSelf);
         Assert.True(Find("RestartFromCheckpoint").activeSelf);
         Assert.Contains(GameScenes.DoorKeyID, GM.saveData.Keys);
-        Assert.Contains("Act I", GM.saveData.ActiveSceneNames);
+        Assert.Contains("Act 0", GM.saveData.ActiveSceneNames);
     }
 
     [Fact]

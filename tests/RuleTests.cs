@@ -302,6 +302,24 @@ public class RuleTests : GameTest
     }
 
     [Fact]
+    public void Menus_FadeBlocksPausingOnlyWhileItRunsAndNotAfterOneStartedBehindThePauseMenu()
+    {
+        NewGame();
+        M.m_UIManager.OnFadeIn(FADE_COLOR.BLACK);
+        Press("Cancel");
+        Assert.Equal(GAME_STATE.MAIN_GAME, State);
+        Assert.True(Until(() => !Find("HUD/BlackScreen").activeSelf, 3));
+        Press("Cancel");
+        Assert.Equal(GAME_STATE.PAUSE_MENU, State);
+        Press("Cancel");
+        Press("Cancel");
+        M.m_UIManager.OnFadeIn(FADE_COLOR.BLACK);
+        Click("Resume");
+        Press("Cancel");
+        Assert.Equal(GAME_STATE.PAUSE_MENU, State);
+    }
+
+    [Fact]
     public void Menus_QuitToMainMenuUnloadsTheGameAndRestartsMenuMusic()
     {
         NewGame();
@@ -396,6 +414,25 @@ public class RuleTests : GameTest
         Assert.True(Until(() => State == GAME_STATE.LOADING_SCREEN && IsOpen("LoadingScreen"), 3));
         Assert.True(audio == null || Started(audio) == 1);
         Assert.True(scene == null || Until(() => LoadedScenes().Contains(scene), 5));
+    }
+
+    [Fact]
+    public void Transitions_PlayerExitLoadsActOneBackIntoTheGameAndBothActsAreSavedAndRestored()
+    {
+        NewGame();
+        Teleport(new Vector3(-7.5f, 0.05f, -3));
+        Assert.True(Until(() => State == GAME_STATE.MAIN_GAME && LoadedScenes().Contains("Act I") && !LoadedScenes().Contains("Intro"), 10));
+        Assert.Equal(new[] { "HUD" }, OpenPanels);
+        Press("Cancel");
+        Assert.Equal(GAME_STATE.PAUSE_MENU, State);
+        Press("Cancel");
+        ReachCheckpoint();
+        Boot();
+        Click("Continue");
+        InGame();
+        Assert.True(Until(() => Camera.gameObject.activeSelf, 5));
+        Assert.Contains("Act I", LoadedScenes());
+        Assert.Equal(new Vector3(0, 0.05f, 2), PlayerObject.transform.position);
     }
 
     [Fact]
