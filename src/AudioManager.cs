@@ -110,6 +110,11 @@ public class AudioManager : IAudioManager
             result.start();
             result.release(); 
         }
+        else
+        {
+            // The path is already playing from the dictionary, so the new instance is not used.
+            result.release();
+        }
     }
 
     /// <summary>
@@ -145,21 +150,20 @@ public class AudioManager : IAudioManager
     }
     
     /// <summary>
-    /// Matching compares only the text after the last '/' of eventPath, cut at the same offset in
-    /// each key, so keys with a different folder length can miss or mis-match.
+    /// Matching compares only the text after the last '/' of eventPath with the text after the last
+    /// '/' of each key, so the folders do not matter.
     /// </summary>
     public void StopAudio(string eventPath = "", STOP_AUDIO_ACTION action = STOP_AUDIO_ACTION.STOP_ALL)
     {
         
         // With REMOVE_FROM_LIST and no match, key stays empty and Remove is a no-op.
         string key = "";
-        // For "" LastIndexOf gives -1, so the whole key is compared; STOP_ALL still stops and
-        // releases every instance.
+        // For "" no key matches; STOP_ALL still stops and releases every instance.
         int startPath = eventPath.LastIndexOf("/");
         string LocalFilename = eventPath.Substring(startPath + 1);
         foreach (KeyValuePair<string, IEventInstance> audio in AudioInstances)
         {
-            if (audio.Key.Substring(startPath + 1) == LocalFilename)
+            if (audio.Key.Substring(audio.Key.LastIndexOf("/") + 1) == LocalFilename)
             {
                 key = audio.Key;
                 audio.Value.stop(ALLOW_FADEOUT);
@@ -195,7 +199,7 @@ public class AudioManager : IAudioManager
         string LocalFilename = audioEvent.Substring(startPath + 1);
         foreach (KeyValuePair<string, IEventInstance> audio in AudioInstances)
         {
-            if (audio.Key.Substring(startPath + 1) == audioEvent.Substring(startPath + 1))
+            if (audio.Key.Substring(audio.Key.LastIndexOf("/") + 1) == LocalFilename)
             {
                 key = audio.Value;
             }
@@ -234,7 +238,7 @@ public class AudioManager : IAudioManager
         foreach (KeyValuePair<string, IEventInstance> audio in AudioInstances)
         {
            
-            if (audio.Key.Substring(startPath + 1) == LocalFilename)
+            if (audio.Key.Substring(audio.Key.LastIndexOf("/") + 1) == LocalFilename)
             {
                 audio.Value.getPlaybackState(out PLAYBACK_STATE playbackState);
                 if (playbackState == PLAYING)

@@ -58,7 +58,7 @@ public class BreakableWindow : MonoBehaviour
     /// </summary>
     public void BreakWindow()
     {
-        bugParticles.Stop(false);
+        bugParticles.Play();
         explosionPosition = transform.position + transform.up * 1.8f + (transform.forward * -ExplosionDistance);
 
         meshRenderer.enabled = false;

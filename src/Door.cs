@@ -45,8 +45,8 @@ public class Door : MonoBehaviour, IDoor, IInteractable
             }
         };
 
-        // While the player is touching the door, swinging is frozen; contact with anything else
-        // releases it.
+        // While the player is touching the door, swinging is frozen; contact with anything else,
+        // or a physics step without the player's contact, releases it.
         door.gameObject.GetComponent<PhysicsObject>().CollisionStayEvent += (tag) =>
         {
             if (tag == "Player")
@@ -65,6 +65,8 @@ public class Door : MonoBehaviour, IDoor, IInteractable
     {
         if (IsLocked || isHittingPlayer)
         {
+            // Each step's contact sets the flag again, so it lapses once the player has left.
+            isHittingPlayer = false;
             return;
         }
 

@@ -47,8 +47,8 @@ public class FootprintMonster : Monster
             // Finds itself by the clone name, so the instantiated prefab name must stay the same.
             if (Managers.Instance.m_MonsterManager.Monsters[i] != null && Managers.Instance.m_MonsterManager.Monsters[i].name == "CH_FootprintMonster(Clone)")
             {
-                // Removing while counting up skips the entry after a removal.
-                Managers.Instance.m_MonsterManager.Monsters.RemoveAt(i);
+                // The index steps back after a removal, so the entry moved into its place is checked too.
+                Managers.Instance.m_MonsterManager.Monsters.RemoveAt(i--);
             }
         }
         for (int j = 0; j < footprintList.Count; j++)

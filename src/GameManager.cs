@@ -85,14 +85,15 @@ public class GameManager : IGameManager
         Managers.Instance.m_EventManager.AddListener(EVENT.UPDATE_DOOR_LIST, OnUpdateDoorList);
         Managers.Instance.m_EventManager.AddListener<GameObject>(EVENT.TOGGLE_EVENT_OBJECTS, OnToggleEventObjects);
         Managers.Instance.m_EventManager.AddListener<string>(EVENT.PLAYER_DEATH, LoadSavedProgress);
-        // The LOAD_MONSTER_DATA lambda is never removed in UnsubscribeEvents, because an inline
-        // lambda can't be matched later by reference.
-        Managers.Instance.m_EventManager.AddListener(EVENT.LOAD_MONSTER_DATA, () => {
-
-            monstersAssetBundle = AssetBundle.LoadFromFile(Application.streamingAssetsPath + "\\AssetBundles\\monsters");
-        });
+        Managers.Instance.m_EventManager.AddListener(EVENT.LOAD_MONSTER_DATA, OnLoadMonsterData);
 
         m_RoomManager.SubscribeEvents();
+    }
+
+    void OnLoadMonsterData()
+    {
+
+        monstersAssetBundle = AssetBundle.LoadFromFile(Application.streamingAssetsPath + "\\AssetBundles\\monsters");
     }
 
 
@@ -103,6 +104,7 @@ public class GameManager : IGameManager
         Managers.Instance.m_EventManager.RemoveListener<GameObject>(EVENT.TOGGLE_EVENT_OBJECTS, OnToggleEventObjects);
         Managers.Instance.m_EventManager.RemoveListener<string>(EVENT.PLAYER_DEATH, LoadSavedProgress);
         Managers.Instance.m_EventManager.RemoveListener<InteractableObjectBehaviour, string>(EVENT.SAVE_PROGRESS, SaveProgress);
+        Managers.Instance.m_EventManager.RemoveListener(EVENT.LOAD_MONSTER_DATA, OnLoadMonsterData);
 
         m_RoomManager.UnsubscribeEvents();
     }
@@ -268,8 +270,8 @@ public class GameManager : IGameManager
     }
 
     /// <summary>
-    /// Pauses time while the save is restored. If the save has no item states it returns with
-    /// timeScale still 0.
+    /// Pauses time while the save is restored. If the save has no item states there is no
+    /// checkpoint to restore, and the death screen comes back.
     /// </summary>
     public async void LoadSavedProgress(string filename)
     {
@@ -280,6 +282,7 @@ public class GameManager : IGameManager
 
         if (saveData.ItemStates.Count <= 0)
         {
+            OnSetGameState(GAME_STATE.GAME_OVER);
             return;
         }
 
@@ -311,9 +314,8 @@ public class GameManager : IGameManager
         // Items that should be saved
         await saveData.LoadSaveState();
         
-        // Gives room loading started by the restore a fixed 3 seconds. It does not wait for
-        // Complete to become true.
-        if (!m_RoomManager.Complete)
+        // Gives room loading started by the restore 3 seconds at a time until Complete is true.
+        while (!m_RoomManager.Complete)
         {
              await Task.Delay(TimeSpan.FromSeconds(3));
         }

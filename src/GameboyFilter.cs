@@ -32,10 +32,11 @@ public class GameBoyFilter : MonoBehaviour
 		m_gameboyMaterial.SetFloat("_2Filter", MidLightGreen);
 		m_gameboyMaterial.SetFloat("_3Filter", Green);
 
-		// The temporary target matches the source size and format and is released every frame.
+		// The temporary target matches the source size and format and is released every frame. The
+		// palette is applied once, on the way into it.
 		RenderTexture temp = RenderTexture.GetTemporary (source.width, source.height, 0, source.format);
 		Graphics.Blit (source, temp, m_gameboyMaterial);
-		Graphics.Blit (temp, destination, m_gameboyMaterial);
+		Graphics.Blit (temp, destination);
 		RenderTexture.ReleaseTemporary (temp);
 	}
 }

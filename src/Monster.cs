@@ -239,9 +239,9 @@ public abstract class Monster : MonoBehaviour
     {
         NavMeshPath path = new NavMeshPath();
         NavMesh.CalculatePath(transform.position, destination, NavMesh.AllAreas, path);
-        corner = path.corners[1];
-        // Only the corner's y is kept and then used as Euler angles, so the target rotation is a
-        // turn about the vertical axis.
+        corner = Quaternion.LookRotation(path.corners[1] - transform.position).eulerAngles;
+        // Only the yaw toward the corner is kept and then used as Euler angles, so the target
+        // rotation is a turn about the vertical axis.
         corner.x = 0;
         corner.z = 0;
         rotate = true;

@@ -50,9 +50,12 @@ public class MonsterManager
                             {
                                 Monsters[i].transform.position = parameters.Location;
                                 Monsters[i].transform.rotation = Quaternion.Euler(parameters.Rotation);
-                                Color color = Monsters[i].GetComponentInChildren<MonsterFade>().monsterMaterials[0].color;
-                                color.a = Monsters[i].GetComponentInChildren<MonsterFade>().maxAlpha;
-                                Monsters[i].GetComponentInChildren<MonsterFade>().monsterMaterials[0].color = color;
+                                foreach (Material material in Monsters[i].GetComponentInChildren<MonsterFade>().monsterMaterials)
+                                {
+                                    Color color = material.color;
+                                    color.a = Monsters[i].GetComponentInChildren<MonsterFade>().maxAlpha;
+                                    material.color = color;
+                                }
                                 Monsters[i].GetComponentInChildren<MonsterFade>().minDistance = 2;
                                 if (parameters.IsIdleState)
                                 {

@@ -145,8 +145,8 @@ public class Outsider : Monster
                     //send raycast
                     RaycastHit linkHit;
                     // The Door is looked up two parents above the hit collider, so door colliders
-                    // must sit at that depth.
-                    if (Physics.Linecast(startPosition, endPosition, out linkHit) && linkHit.transform.parent != null)//if raycast is hitting a wall
+                    // must sit at that depth; a collider with no grandparent is passed over.
+                    if (Physics.Linecast(startPosition, endPosition, out linkHit) && linkHit.transform.parent != null && linkHit.transform.parent.parent != null)//if raycast is hitting a wall
                     {
                         if (linkHit.transform.parent.parent.GetComponent<Door>() != null && !linkHit.transform.parent.parent.GetComponent<Door>().IsClosed)//hit wall has door and it's open
                         {
@@ -376,7 +376,7 @@ public class Outsider : Monster
             if (Physics.Linecast(nextStartPosition, nextEndPosition, out RaycastHit hit))
             {
 
-                if (hit.transform.parent.parent.GetComponent<Door>() != null && !hit.transform.parent.parent.GetComponent<Door>().IsClosed)//hit wall has door and it's open
+                if (hit.transform.parent != null && hit.transform.parent.parent != null && hit.transform.parent.parent.GetComponent<Door>() != null && !hit.transform.parent.parent.GetComponent<Door>().IsClosed)//hit wall has door and it's open
                 {
                     Move(destination, true);
                 }

@@ -26,10 +26,10 @@ public class PauseMenuUI : IMenu
         } else
         {
             m_TextCurrentObjective = UITransform.Find("TextCurrentObjective").GetComponent<Text>();
-        }
 
-        // Set the initial visibility of the RestartFromCheckpoint button.       
-        Canvas.Find("PauseMenu").GetChild(2).Find("RestartFromCheckpoint").gameObject.SetActive(Managers.Instance.m_UIManager.IsSavedDataExist());
+            // Set the initial visibility of the RestartFromCheckpoint button.       
+            Canvas.Find("PauseMenu").GetChild(2).Find("RestartFromCheckpoint").gameObject.SetActive(Managers.Instance.m_UIManager.IsSavedDataExist());
+        }
     }
 
     public void HandleMouseDown(RectTransform button)
@@ -71,23 +71,26 @@ public class PauseMenuUI : IMenu
             else
             {
                 // Unmatched buttons go to the last opened sub-menu; when none was opened this
-                // throws and ends in the catch below, which logs every failure as missing
-                // managers.
+                // throws and ends in the catch below, which logs the failure with its message.
                 SubMenu.HandleMouseDown(button);
             }
         }
-        catch
+        catch (Exception e)
         {
-            Debug.LogError("Managers.Instance.m_EventManagerAndManagers.Instance.m_UIManagerAreNotInitialized");
+            Debug.LogErrorFormat("Managers.Instance.m_EventManagerAndManagers.Instance.m_UIManagerAreNotInitialized. {0}", e.Message);
         }
     }
 
     /// <summary>
     /// Call again after a save so the checkpoint restart button appears once saved data exists.
+    /// The stand-in pause menu of a canvas without one has no such button.
     /// </summary>
     public void ShowRestartFromCheckpointButton()
     {
-        Canvas.Find("PauseMenu").GetChild(2).Find("RestartFromCheckpoint").gameObject.SetActive(Managers.Instance.m_UIManager.IsSavedDataExist());
+        if (Canvas.Find("PauseMenu") != null)
+        {
+            Canvas.Find("PauseMenu").GetChild(2).Find("RestartFromCheckpoint").gameObject.SetActive(Managers.Instance.m_UIManager.IsSavedDataExist());
+        }
     }
 
     public void Show(Transform parentMenu)

@@ -384,9 +384,8 @@ public class SettingsDataUIManager
     void SetGraphicsSettings()
     {
         IsDepthOfField = Convert.ToBoolean((int)GetValueByName("DepthOfFieldToggle"));
-        // The stored dropdown index (0 or 1) is written directly as the anti-aliasing sample
-        // count.
-        QualitySettings.antiAliasing = (int)GetValueByName("AADropdown");
+        // The stored dropdown index (0 OFF, 1 ON) gives no anti-aliasing or 4x multisampling.
+        QualitySettings.antiAliasing = (int)GetValueByName("AADropdown") * 4;
         int resolutionSelect = (int)GetValueByName("DisplayModeDropdown");
         if (resolutionSelect == 0)
         {

@@ -10,8 +10,8 @@ public abstract class Singleton<T> : MonoBehaviour where T : MonoBehaviour
     {
         get
         {
-            // Once any instance of T quits or is destroyed, this static flag stays set and
-            // Instance returns null from then on.
+            // Once the application quits, this static flag stays set and Instance returns null
+            // from then on.
             if (m_ShuttingDown)
             {
                 return null;
@@ -51,7 +51,11 @@ public abstract class Singleton<T> : MonoBehaviour where T : MonoBehaviour
 
     private void OnDestroy()
     {
-        m_ShuttingDown = true;
+        // A destroyed instance is only forgotten, so the next call finds or creates another.
+        if (m_Instance == this)
+        {
+            m_Instance = null;
+        }
     }
 
     protected Singleton() {}

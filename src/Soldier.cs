@@ -225,7 +225,7 @@ public class Soldier : Monster
                 {
                     if (bulletAmount <= bulletStartToHitPlayer && bulletAmount >= bulletStopToHitPlayer)
                     {
-                        player.GetComponent<PlayerBehaviour>().Player.Status.TakeDamage(damageAmount);
+                        player.GetComponent<PlayerBehaviour>().Player.Status.TakeDamage(gunDamage);
                     }
                 }
             }

@@ -222,9 +222,11 @@ public class JobTests : GameTest
         Soldier soldier = Monster("CH_Soldier").GetComponent<Soldier>();
         Assert.True(Until(() => soldier.GetComponent<Animator>().GetBool("Aim"), 10));
         Assert.True(Vector3.Distance(soldier.transform.position, PlayerObject.transform.position) <= 4);
+        soldier.damageAmount = 0;
         typeof(Soldier).GetMethod("ReadyToShoot", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(soldier, null);
         Run(1.5f);
         Assert.True(Started("event:/SFX/Monsters/Soldier/GUNSHOT_3") > 0);
+        Assert.True(Stat(StatType.Health).m_CurrentValue <= 90);
     }
 
     [Fact]

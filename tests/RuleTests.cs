@@ -59,7 +59,7 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void GameState_CancelPausesAndResumesButGameOverIgnoresInput()
+    public void GameState_CancelPausesAndResumesButGameOverIgnoresInputAndLoadGameWithoutCheckpointDiesAgain()
     {
         NewGame();
         Press("Cancel");
@@ -74,6 +74,13 @@ public class RuleTests : GameTest
         Press("Cancel");
         Assert.Equal(GAME_STATE.GAME_OVER, State);
         Assert.Equal(new[] { "DeathScreen" }, OpenPanels);
+        Click("LoadGame");
+        Assert.True(Until(() => Started("event:/SFX/Player/Action/DYING") == 2, 5), State.ToString());
+        Run(1);
+        Assert.Equal(GAME_STATE.GAME_OVER, State);
+        Assert.Equal(new[] { "DeathScreen" }, OpenPanels);
+        Click("QuitToMainMenu");
+        Assert.True(Until(() => State == GAME_STATE.MAIN_MENU && IsOpen("MainMenu"), 10));
     }
 
     [Fact]
@@ -87,6 +94,16 @@ public class RuleTests : GameTest
         Assert.True(lamp.activeSelf);
         ReachCheckpoint();
         Door door = Find("Door_Locked").GetComponent<Door>();
+        // Objects that the checkpoint holds nothing for keep their state through the restore.
+        new GameObject("Decal").transform.SetParent(lamp.transform.parent);
+        GameObject spareKey = UnityEngine.Object.Instantiate(Find("Interactables/Key"));
+        spareKey.transform.SetParent(Find("Interactables").transform);
+        UnityEngine.Object.Destroy(spareKey.GetComponent<SaveSystemComponent>());
+        GameObject spareDoor = UnityEngine.Object.Instantiate(door.gameObject);
+        spareDoor.transform.SetParent(door.transform.parent);
+        spareDoor.transform.position += new Vector3(30, 0, 0);
+        spareDoor.GetComponent<SaveSystemComponent>().ObjectID = 999;
+        spareDoor.GetComponent<Door>().IsLocked = false;
         GM.Keys.Clear();
         GM.PlayerHasFlashlight = false;
         Player.ResetFlashlight();
@@ -104,6 +121,7 @@ public class RuleTests : GameTest
         Assert.True(GM.PlayerHasFlashlight);
         Assert.True(Camera.Find("Flashlight").gameObject.activeSelf);
         Assert.Equal(new Vector3(0, 0.05f, 2), PlayerObject.transform.position);
+        Assert.False(spareDoor.GetComponent<Door>().IsLocked);
     }
 
     [Fact]
@@ -142,6 +160,9 @@ public class RuleTests : GameTest
         audio.StopAudio("event:/Ambience/CORNFIELD", STOP_AUDIO_ACTION.REMOVE_FROM_LIST);
         Assert.Contains("audio: stop event:/Ambience/CORNFIELD", Log);
         Assert.Equal(new[] { "event:/Music/MAIN_MENU" }, audio.AudioInstances.Keys);
+        audio.StopAudio("event:/Ambience/House/Upstairs/MAIN_MENU", STOP_AUDIO_ACTION.REMOVE_FROM_LIST);
+        Assert.Empty(audio.AudioInstances);
+        audio.PlayAudio("event:/Music/MAIN_MENU", false);
         audio.StopAudio("", STOP_AUDIO_ACTION.STOP_ALL);
         Assert.Empty(audio.AudioInstances);
         Assert.Contains("audio: stop event:/Music/MAIN_MENU", Log);
@@ -157,8 +178,10 @@ public class RuleTests : GameTest
         Press("Interact");
         Assert.True(door.IsLocked);
         Assert.Equal(1, Started("event:/SFX/Environment/DOOR_LOCKED"));
-        door.IsLocked = false;
         Transform hinge = door.transform.GetChild(0);
+        Teleport(hinge.Find("Door").position + new Vector3(0, -0.9f, -0.3f));
+        Teleport(new Vector3(0, 0.05f, -2.5f));
+        door.IsLocked = false;
         hinge.localRotation = Quaternion.Euler(0, 10, 0);
         Run(0.8f);
         Assert.Equal(10f, hinge.localEulerAngles.y, 1);
@@ -340,6 +363,7 @@ public class RuleTests : GameTest
         Click("DisplayModeDropdown");
         Click("AcceptGraphics");
         Assert.Equal(FullScreenMode.Windowed, Screen.fullScreenMode);
+        Assert.Equal(4, QualitySettings.antiAliasing);
         Click("Graphics");
         var dropdowns = Find("GraphicsPopupNew/Body").GetComponentsInChildren<UnityEngine.UI.Dropdown>();
         Assert.Equal(0, dropdowns[0].value);
@@ -384,6 +408,19 @@ public class RuleTests : GameTest
         Assert.True(Find("BrokenWindow").activeSelf);
         Run(0.6f);
         Assert.False(window.activeSelf);
+    }
+
+    [Fact]
+    public void Outsider_TurnsTowardTheNextCornerOfItsPath()
+    {
+        NewGame();
+        Teleport(new Vector3(0, 0.05f, 2));
+        Assert.True(Until(() => Monster("CH_Outsider") != null, 3));
+        Outsider outsider = Monster("CH_Outsider").GetComponent<Outsider>();
+        var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+        typeof(Monster).GetField("destination", flags).SetValue(outsider, outsider.transform.position + new Vector3(5, 0, 0));
+        typeof(Monster).GetMethod("CalculateNavMeshPath", flags).Invoke(outsider, null);
+        Assert.Equal(new Vector3(0, 90, 0), (Vector3)typeof(Monster).GetField("corner", flags).GetValue(outsider));
     }
 
     [Fact]

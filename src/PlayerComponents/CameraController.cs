@@ -171,9 +171,8 @@ namespace PlayerComponents
                 if(hitInfo2.transform.GetComponent<InteractableObjectBehaviour>() != null 
                 || hitInfo2.transform.GetComponentInParent<Door>() != null)
                 {
-                    // A door locked with a key shows the locked crosshair. This branch uses
-                    // crosshairImage without the null check the other branches make.
-                    if(hitInfo2.transform.GetComponentInParent<Door>() != null 
+                    // A door locked with a key shows the locked crosshair.
+                    if(crosshairImage != null && hitInfo2.transform.GetComponentInParent<Door>() != null 
                     && hitInfo2.transform.GetComponentInParent<Door>().IsLocked 
                     && hitInfo2.transform.GetComponentInParent<Door>().IsLockedWithKey)
                     {
@@ -210,7 +209,7 @@ namespace PlayerComponents
             // The side sway is mirrored by cameraBobbingSide while the vertical motion is not.
             float sinusWalkingSide = Mathf.Sin((cameraBobbingSide ? walkCycle : -walkCycle) * Mathf.PI);
             float sinusWalkingUpDown = Mathf.Sin(walkCycle * Mathf.PI);
-            Vector2 right = m_Transform.right * sinusWalkingSide * 0.2f;
+            Vector2 right = Vector2.right * sinusWalkingSide * 0.2f;
             Vector2 up = Vector2.up * sinusWalkingUpDown * 0.2f;
             // The final amplitude is 0.2 × 0.14 = 0.028 units on each axis.
             return (right + up) * 0.14f;

@@ -75,7 +75,7 @@ namespace PlayerComponents
                 m_recoveryDelay += deltaTime;
             }
             // recovery delay is finished
-            else if (m_recoveryDelay != m_recoveryThreshold)
+            else if (!m_canStartRecovery)
             {
                 m_recoveryDelay = m_recoveryThreshold;
                 m_canStartRecovery = true;

@@ -216,6 +216,8 @@ namespace SaveSystem
                     return binaryReader.ReadInt32();
                 case TypeCode.Int64:
                     return binaryReader.ReadInt64();
+                case TypeCode.Single:
+                    return binaryReader.ReadSingle();
                 // Strings use BinaryWriter's length-prefixed encoding, so they can be read without
                 // knowing their size in advance.
                 case TypeCode.String:
@@ -252,6 +254,9 @@ namespace SaveSystem
                     return;
                 case TypeCode.Int64:
                     binaryWriter.Write((Int64)((object)target));
+                    return;
+                case TypeCode.Single:
+                    binaryWriter.Write((float)((object)target));
                     return;
                 // BinaryWriter.Write(string) throws on null, so every string written here,
                 // including array elements, must be non-null.

@@ -168,9 +168,12 @@ namespace SaveSystem
                 var data = new bool[2];
 
 
-                // TryGetValue always overwrites data, with the stored array or with null for an
-                // unknown ID. So every interactable here is expected to have an entry.
-                ItemStates.TryGetValue(interactables[i].GetComponent<SaveSystemComponent>().ObjectID, out data);
+                // Interactables that saving skipped (no SaveSystemComponent) or that have no entry
+                // keep their current state.
+                if (interactables[i].GetComponent<SaveSystemComponent>() == null || !ItemStates.TryGetValue(interactables[i].GetComponent<SaveSystemComponent>().ObjectID, out data))
+                {
+                    continue;
+                }
                 interactables[i].gameObject.SetActive(data[0]);
                 interactables[i].IsUsed = data[1];
                 if (interactables[i].interactableObject != null)
@@ -188,7 +191,11 @@ namespace SaveSystem
             {
                 var data = new bool[4];
 
-                DoorStates.TryGetValue(doors[i].GetComponent<SaveSystemComponent>().ObjectID, out data);
+                // As with interactables, a door without a SaveSystemComponent or an entry is left as it is.
+                if (doors[i].GetComponent<SaveSystemComponent>() == null || !DoorStates.TryGetValue(doors[i].GetComponent<SaveSystemComponent>().ObjectID, out data))
+                {
+                    continue;
+                }
                 // A door that is unlocked now but was saved locked goes through ToggleLockState
                 // first, so its own lock transition runs before the fields are overwritten.
                 if (!doors[i].IsLocked && data[1])
@@ -223,8 +230,9 @@ namespace SaveSystem
             }
             for (int i = 0; i < toggleableObjects.Count; i++)
             {
-                // Objects whose ID has no saved entry keep their current active state.
-                if (ToggleableObjectStates.ContainsKey(toggleableObjects[i].GetComponent<SaveSystemComponent>().ObjectID))
+                // Objects without a SaveSystemComponent or whose ID has no saved entry keep their
+                // current active state.
+                if (toggleableObjects[i].GetComponent<SaveSystemComponent>() != null && ToggleableObjectStates.ContainsKey(toggleableObjects[i].GetComponent<SaveSystemComponent>().ObjectID))
                 {
                     bool data = ToggleableObjectStates.FirstOrDefault(x => x.Key == toggleableObjects[i].GetComponent<SaveSystemComponent>().ObjectID).Value;
                     toggleableObjects[i].gameObject.SetActive(data);
@@ -232,14 +240,14 @@ namespace SaveSystem
             }
         }
         /// <summary>
-        /// A spawn is requested only when a location was saved. A null or empty array means the
-        /// checkpoint had no monster action.
+        /// A spawn is requested only when a location was saved, with the saved rotation and idle
+        /// flag. A null or empty array means the checkpoint had no monster action.
         /// </summary>
         private Task LoadMonsterInfo()
         {
             if (MonsterSpawnLocation != null && MonsterSpawnLocation.Length != 0)
             {
-                Managers.Instance.m_EventManager.TriggerEvent<MonsterActionParameters>(EVENT.MONSTER_ACTION, new MonsterActionParameters(MONSTER_ACTION.SPAWN, MonsterEnum, new Vector3((float)MonsterSpawnLocation[0], (float)MonsterSpawnLocation[1], (float)MonsterSpawnLocation[2]), Vector3.zero, true));
+                Managers.Instance.m_EventManager.TriggerEvent<MonsterActionParameters>(EVENT.MONSTER_ACTION, new MonsterActionParameters(MONSTER_ACTION.SPAWN, MonsterEnum, new Vector3((float)MonsterSpawnLocation[0], (float)MonsterSpawnLocation[1], (float)MonsterSpawnLocation[2]), new Vector3((float)MonsterSpawnRotation[0], (float)MonsterSpawnRotation[1], (float)MonsterSpawnRotation[2]), MonsterIsInIdleState));
             }
             return Task.CompletedTask;
         }

@@ -20,6 +20,7 @@ namespace UnityEngine
 
         public static Vector2 zero => new Vector2(0, 0);
         public static Vector2 up => new Vector2(0, 1);
+        public static Vector2 right => new Vector2(1, 0);
 
         public float magnitude => MathF.Sqrt(x * x + y * y);
 

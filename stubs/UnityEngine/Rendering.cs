@@ -384,6 +384,10 @@ namespace UnityEngine
     /// </summary>
     public static class Graphics
     {
+        public static void Blit(Texture source, RenderTexture dest)
+        {
+        }
+
         public static void Blit(Texture source, RenderTexture dest, Material mat)
         {
         }
