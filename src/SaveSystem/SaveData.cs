@@ -240,14 +240,14 @@ namespace SaveSystem
             }
         }
         /// <summary>
-        /// A spawn is requested only when a location was saved, with the saved rotation and idle
-        /// flag. A null or empty array means the checkpoint had no monster action.
+        /// A spawn is requested only when a location was saved. A null or empty array means the
+        /// checkpoint had no monster action.
         /// </summary>
         private Task LoadMonsterInfo()
         {
             if (MonsterSpawnLocation != null && MonsterSpawnLocation.Length != 0)
             {
-                Managers.Instance.m_EventManager.TriggerEvent<MonsterActionParameters>(EVENT.MONSTER_ACTION, new MonsterActionParameters(MONSTER_ACTION.SPAWN, MonsterEnum, new Vector3((float)MonsterSpawnLocation[0], (float)MonsterSpawnLocation[1], (float)MonsterSpawnLocation[2]), new Vector3((float)MonsterSpawnRotation[0], (float)MonsterSpawnRotation[1], (float)MonsterSpawnRotation[2]), MonsterIsInIdleState));
+                Managers.Instance.m_EventManager.TriggerEvent<MonsterActionParameters>(EVENT.MONSTER_ACTION, new MonsterActionParameters(MONSTER_ACTION.SPAWN, MonsterEnum, new Vector3((float)MonsterSpawnLocation[0], (float)MonsterSpawnLocation[1], (float)MonsterSpawnLocation[2]), Vector3.zero, true));
             }
             return Task.CompletedTask;
         }
