@@ -92,7 +92,6 @@ public class GameManager : IGameManager
 
     void OnLoadMonsterData()
     {
-
         monstersAssetBundle = AssetBundle.LoadFromFile(Application.streamingAssetsPath + "\\AssetBundles\\monsters");
     }
 

@@ -83,7 +83,7 @@ public class PauseMenuUI : IMenu
 
     /// <summary>
     /// Call again after a save so the checkpoint restart button appears once saved data exists.
-    /// The stand-in pause menu of a canvas without one has no such button.
+    /// The DefaultPauseMenu made for a canvas without a pause menu has no such button.
     /// </summary>
     public void ShowRestartFromCheckpointButton()
     {
