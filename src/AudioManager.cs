@@ -193,7 +193,7 @@ public class AudioManager : IAudioManager
     /// </summary>
     public void SetAudioParameter(string audioEvent, AudioParameter audioParameter, float value, string name = null)
     {
-        IEventInstance key = null;
+        IEventInstance instance = null;
 
         int startPath = audioEvent.LastIndexOf("/");
         string LocalFilename = audioEvent.Substring(startPath + 1);
@@ -201,29 +201,28 @@ public class AudioManager : IAudioManager
         {
             if (audio.Key.Substring(audio.Key.LastIndexOf("/") + 1) == LocalFilename)
             {
-                key = audio.Value;
+                instance = audio.Value;
             }
         }
 
-        if (key == null)
+        if (instance == null)
         {
             return;
         }
         
         if (audioParameter == AudioParameter.Volume)
         {
-            key.setVolume(value);
+            instance.setVolume(value);
         }
         else if (audioParameter == AudioParameter.TimelinePosition)
         {
             // Timeline positions are whole milliseconds, so the fractional part is truncated, e.g.
             // 1500.9 becomes 1500.
-            int numbertest = (int) value;
-            key.setTimelinePosition(numbertest);
+            instance.setTimelinePosition((int)value);
         }
         else 
         { 
-            key.setParameterValue(name, value);
+            instance.setParameterValue(name, value);
         }
     }
 

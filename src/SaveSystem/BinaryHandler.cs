@@ -127,7 +127,7 @@ namespace SaveSystem
             }
             else // Loading
             {
-                int lenght = (int)binaryReader.ReadInt32(); // Dictionary size   
+                int lenght = binaryReader.ReadInt32(); // Dictionary size   
                 target = new Dictionary<KeyValuePair<V1, V2>, V3>(lenght);
                 for (int i = 0; i < lenght; i++)
                 {
@@ -270,7 +270,7 @@ namespace SaveSystem
         public static List<string> GetFileNamesFromLocation(string dataloc, string dataSuffix)
         {
             var layouts = new List<string>();
-            layouts.AddRange(Directory.GetFiles(string.Format("{0}",dataloc), dataSuffix));
+            layouts.AddRange(Directory.GetFiles(dataloc, dataSuffix));
             for (int i = 0; i < layouts.Count; i++)
             {
                 // dataloc.Length + 1 removes the directory and its separator. dataloc must

@@ -292,13 +292,13 @@ namespace SaveSystem
             Keys = null;
             Keys = Managers.Instance.m_GameManager.Keys.ToArray();
 
-            var TrackBools = new List<string>();
+            var trackPaths = new List<string>();
             foreach (var audioInstance in Managers.Instance.m_AudioManager.AudioInstances)
             {
-                TrackBools.Add(audioInstance.Key);
+                trackPaths.Add(audioInstance.Key);
             }
             AudioTracksToPlay = null;
-            AudioTracksToPlay = TrackBools.ToArray();
+            AudioTracksToPlay = trackPaths.ToArray();
 
             #endregion
 
