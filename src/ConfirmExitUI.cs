@@ -74,7 +74,7 @@ public class ConfirmExitUI : IMenu
         }
         catch (NullReferenceException e)
         {            
-            Debug.LogErrorFormat("EventMangerAndManagers.Instance.m_UIManagerAreNotInitialized. {0}", e.Message);
+            Debug.LogErrorFormat("EventMangerAndUIManagerAreNotInitialized. {0}", e.Message);
         }
     }
 }

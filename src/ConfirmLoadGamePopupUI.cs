@@ -84,7 +84,7 @@ public class ConfirmLoadGamePopupUI : IMenu
         }
         catch (NullReferenceException e)
         {
-            Debug.LogErrorFormat("EventMangerAndManagers.Instance.m_UIManagerAreNotInitialized {0}", e.Message);
+            Debug.LogErrorFormat("EventMangerAndUIManagerAreNotInitialized {0}", e.Message);
         }
     }
 

@@ -67,7 +67,7 @@ public class ControlsPopupUI : IMenu
         }
         catch (NullReferenceException e)
         {
-            Debug.LogErrorFormat("EventMangerAndManagers.Instance.m_UIManagerAreNotInitialized. {0}", e.Message);
+            Debug.LogErrorFormat("EventMangerAndUIManagerAreNotInitialized. {0}", e.Message);
         }
     }
 }

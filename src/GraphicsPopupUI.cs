@@ -135,8 +135,7 @@ public class GraphicsPopupUI : IMenu
     /// </summary>
     private void HandleKorpusSlider(RectTransform button)
     {
-        var slider = System.Array.Find(GraphicKorpusSlider, (slider) => slider.name.Equals(button.parent.name));
-        slider.HandlePiecesClick(button);
+        System.Array.Find(GraphicKorpusSlider, (slider) => slider.name.Equals(button.parent.name)).HandlePiecesClick(button);
     }
 
     private void FindAndToggleByButtonName(string buttonName)

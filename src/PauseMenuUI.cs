@@ -77,7 +77,7 @@ public class PauseMenuUI : IMenu
         }
         catch (Exception e)
         {
-            Debug.LogErrorFormat("Managers.Instance.m_EventManagerAndManagers.Instance.m_UIManagerAreNotInitialized. {0}", e.Message);
+            Debug.LogErrorFormat("EventManagerAndUIManagerAreNotInitialized. {0}", e.Message);
         }
     }
 

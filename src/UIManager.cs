@@ -581,24 +581,24 @@ public class UIManager : IUIManager
 
     public void PlayUICheckPointReachedAnimation() {
         
-        UnityEngine.Component text = canvas.Find("HUD").Find("CheckpointPopup");
-            UIPopupBehaviour Uipopup = text.GetComponent<UIPopupBehaviour>();
-            Uipopup.ResetAlpha();
+        Transform checkpointPopup = canvas.Find("HUD").Find("CheckpointPopup");
+            UIPopupBehaviour popupBehaviour = checkpointPopup.GetComponent<UIPopupBehaviour>();
+            popupBehaviour.ResetAlpha();
 
-            text.gameObject.SetActive(true);
+            checkpointPopup.gameObject.SetActive(true);
 
-            Uipopup.PlayPopupAnimation();
+            popupBehaviour.PlayPopupAnimation();
     }
 
     public void PlayUIItemColletedAnimation() {
 
-        UnityEngine.Component text = canvas.Find("HUD").Find("ItemPopup");
-            UIPopupBehaviour Uipopup = text.GetComponent<UIPopupBehaviour>();
-            Uipopup.ResetAlpha();
+        Transform itemPopup = canvas.Find("HUD").Find("ItemPopup");
+            UIPopupBehaviour popupBehaviour = itemPopup.GetComponent<UIPopupBehaviour>();
+            popupBehaviour.ResetAlpha();
 
-            text.gameObject.SetActive(true);
+            itemPopup.gameObject.SetActive(true);
 
-            Uipopup.PlayPopupAnimation();
+            popupBehaviour.PlayPopupAnimation();
     }
 
     public void CheckForUIPopup() {
