@@ -16,7 +16,7 @@ public class Door : MonoBehaviour, IDoor, IInteractable
 
     bool isHittingPlayer = false;
     float peekingAngle = 20;
-    float startClosing;
+    float closingTimer;
 
     Vector3 angularVelocity;
 
@@ -76,18 +76,18 @@ public class Door : MonoBehaviour, IDoor, IInteractable
 
         if (IsClosed && hingeTransform.localRotation != Quaternion.identity)
         {
-            startClosing += Time.fixedDeltaTime;
+            closingTimer += Time.fixedDeltaTime;
 
-            // The door auto-closes at 30 degrees per second, only after startClosing reaches one
+            // The door auto-closes at 30 degrees per second, only after closingTimer reaches one
             // second.
-            if (startClosing >= 1f)
+            if (closingTimer >= 1f)
             {
                 hingeTransform.localRotation = Quaternion.RotateTowards(hingeTransform.localRotation, Quaternion.identity, 30 * Time.fixedDeltaTime);
             }
         }
-        else if (startClosing != 0 && hingeTransform.localRotation == Quaternion.identity)
+        else if (closingTimer != 0 && hingeTransform.localRotation == Quaternion.identity)
         {
-            startClosing = 0;
+            closingTimer = 0;
             Managers.Instance.m_AudioManager.Play3DAudio("event:/SFX/Environment/DOOR_CLOSING_3", transform.position);
             hingeTransform.localRotation = Quaternion.identity;
             angularVelocity = Vector3.zero;
@@ -210,7 +210,7 @@ public class Door : MonoBehaviour, IDoor, IInteractable
         // 270 snap to 270.
         if (euler.y > max && euler.y < 180)
         {
-            euler.y = 90;
+            euler.y = max;
         }
         else if (euler.y < 360 + min && euler.y > 180)
         {
@@ -239,7 +239,7 @@ public class Door : MonoBehaviour, IDoor, IInteractable
 
                 Managers.Instance.m_EventManager.TriggerEvent(EVENT.REMOVE_FROM_INVENTORY, keyIDs[i]);
 
-                Managers.Instance.m_AudioManager.Play3DAudio("event:/SFX/Environment/DOOR_UNLOCKED", this.transform.GetChild(0).GetChild(1).gameObject.transform.position);
+                Managers.Instance.m_AudioManager.Play3DAudio("event:/SFX/Environment/DOOR_UNLOCKED", this.transform.GetChild(0).GetChild(1).position);
 
                 hasUnlocked = true;
             }
@@ -265,7 +265,7 @@ public class Door : MonoBehaviour, IDoor, IInteractable
         else
         {
             angularVelocity = Vector3.zero;
-            hingeTransform.localRotation = Quaternion.Euler(0f, 0f, 0f);
+            hingeTransform.localRotation = Quaternion.identity;
 
             IsLocked = true;
         }

@@ -191,8 +191,6 @@ public class InteractableObjectBehaviour : MonoBehaviour, IInteractable
             Managers.Instance.m_GameManager.LightSwitchStatus = LightSwitchOptions;
         }
 
-        Action<int> checkpointCallback;
-
         if (Type == INTERACTABLE_OBJECT_TYPE.KEY)
         {
             var player = Managers.Instance.m_GameManager.PlayerTransform.GetComponent<PlayerBehaviour>().Player;
@@ -213,7 +211,7 @@ public class InteractableObjectBehaviour : MonoBehaviour, IInteractable
         
         // Runs before the components execute. The trigger is marked used only when none of its
         // components are reusable.
-        checkpointCallback = (reusableComponentsCount) => {
+        Action<int> checkpointCallback = (reusableComponentsCount) => {
             if (IsCheckpoint)
             {
                 Managers.Instance.m_UIManager.UIPopupCheckpointReachedActivated = true;

@@ -386,12 +386,12 @@ public class SettingsDataUIManager
         IsDepthOfField = Convert.ToBoolean((int)GetValueByName("DepthOfFieldToggle"));
         // The stored dropdown index (0 OFF, 1 ON) gives no anti-aliasing or 4x multisampling.
         QualitySettings.antiAliasing = (int)GetValueByName("AADropdown") * 4;
-        int resolutionSelect = (int)GetValueByName("DisplayModeDropdown");
-        if (resolutionSelect == 0)
+        int displayModeSelect = (int)GetValueByName("DisplayModeDropdown");
+        if (displayModeSelect == 0)
         {
             Screen.fullScreenMode = FullScreenMode.Windowed;
         }
-        else if (resolutionSelect == 1)
+        else if (displayModeSelect == 1)
         {
             Screen.fullScreenMode = FullScreenMode.ExclusiveFullScreen;
         }
@@ -455,26 +455,26 @@ public class SettingsDataUIManager
     }
 
     //Sets brightness at startup to what's setting data saved on options menu
-    public void SetBrightnessSettingForPlayerCamera(BrightnessFilter m_brightnessFilter)
+    public void SetBrightnessSettingForPlayerCamera(BrightnessFilter playerBrightnessFilter)
     {
         float brightness = GetValueByName("BrightnessKSlider");
-        if (m_brightnessFilter != null && brightness == 0.4f)
+        if (playerBrightnessFilter != null && brightness == 0.4f)
         {
-            m_brightnessFilter.Brightness = 0f;
-            m_brightnessFilter.Contrast = 1f;
+            playerBrightnessFilter.Brightness = 0f;
+            playerBrightnessFilter.Contrast = 1f;
         }
-        else if (m_brightnessFilter != null && brightness > 0.4f)
+        else if (playerBrightnessFilter != null && brightness > 0.4f)
         {
-            m_brightnessFilter.Brightness = brightness * .2f;
-            m_brightnessFilter.Contrast = 1f + (m_brightnessFilter.Brightness * 1.99f);
+            playerBrightnessFilter.Brightness = brightness * .2f;
+            playerBrightnessFilter.Contrast = 1f + (playerBrightnessFilter.Brightness * 1.99f);
         }
 
         //Less then brightness default level
-        else if (m_brightnessFilter != null && brightness < 0.4f)
+        else if (playerBrightnessFilter != null && brightness < 0.4f)
         {
             brightness -= 0.5f;
-            m_brightnessFilter.Brightness = brightness * .2f;
-            m_brightnessFilter.Contrast = 1f + (m_brightnessFilter.Brightness * 1.99f);
+            playerBrightnessFilter.Brightness = brightness * .2f;
+            playerBrightnessFilter.Contrast = 1f + (playerBrightnessFilter.Brightness * 1.99f);
         }
     }
 
@@ -517,7 +517,7 @@ public class SettingsDataUIManager
     /// <summary>
     /// Negates the argument when the X-axis invert option is on.
     /// </summary>
-    public void IsMouseXInverted(ref float mouseY)
+    public void ApplyMouseXInversion(ref float mouseY)
     {
         if (IsMouseXSetToInverted)
         {

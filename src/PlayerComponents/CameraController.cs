@@ -82,7 +82,7 @@ namespace PlayerComponents
             float mouseY = lookAxis.y * mouseSensitivity;
 
             // May negate mouseY in place, depending on the invert setting.
-            SettingsDataUIManager.Instance.IsMouseXInverted(ref mouseY);
+            SettingsDataUIManager.Instance.ApplyMouseXInversion(ref mouseY);
 
             m_cameraXRotation -= mouseY;
             m_cameraYRotation += mouseX;
@@ -98,10 +98,10 @@ namespace PlayerComponents
 
         public void HeadBobbing(bool cameraBobbingSide, float walkCycle)
         {
-            Vector3 l_bob = CameraBobbing(cameraBobbingSide, walkCycle);
-            Vector3 currentPosition = new Vector3(l_bob.x, this.currentPosition.y + l_bob.y, l_bob.z);
+            Vector3 bob = CameraBobbing(cameraBobbingSide, walkCycle);
+            Vector3 bobbedPosition = new Vector3(bob.x, currentPosition.y + bob.y, bob.z);
             // Vector2.Lerp drops the z of both points, so the local z is always set to 0 here.
-            m_Transform.localPosition = Vector2.Lerp(currentPosition, m_Transform.localPosition, 0.1f);
+            m_Transform.localPosition = Vector2.Lerp(bobbedPosition, m_Transform.localPosition, 0.1f);
         }
 
         public void Crouch(float delta)
@@ -117,15 +117,15 @@ namespace PlayerComponents
             #region RayCast Looking Target
             Ray ray = new Ray(m_Transform.position, m_Transform.forward);
             // Ignores the Player layer so the ray does not hit the player's own collider.
-            if(unityService.RayCast(ray, out RaycastHit hitInfo1, Mathf.Infinity, ~LayerMask.GetMask("Player")))
+            if(unityService.RayCast(ray, out RaycastHit focusHit, Mathf.Infinity, ~LayerMask.GetMask("Player")))
             {
-                m_flashlightContactPoint = hitInfo1.point;
-                m_currentFocusTarget = hitInfo1.point;
-                Vector3 previousToCurrentTarget = m_previousFocusTarget - m_currentFocusTarget; 
-                Vector3 cameraToPreviousTarget = m_Transform.position - m_currentFocusTarget; 
+                m_flashlightContactPoint = focusHit.point;
+                m_currentFocusTarget = focusHit.point;
+                Vector3 currentToPreviousTarget = m_previousFocusTarget - m_currentFocusTarget; 
+                Vector3 targetToCamera = m_Transform.position - m_currentFocusTarget; 
                 // The sign of the dot product records whether the hit point moved toward or away
                 // from the camera; a result of 0 keeps the previous direction.
-                float dotValue = Vector3.Dot(previousToCurrentTarget, cameraToPreviousTarget);
+                float dotValue = Vector3.Dot(currentToPreviousTarget, targetToCamera);
                 if(dotValue < 0)
                 {
                     m_focusDirection = -1;
@@ -152,10 +152,10 @@ namespace PlayerComponents
             }
             // The second, shorter cast picks the interaction target. A miss clears the target so a
             // stale object is not used.
-            if(unityService.RayCast(ray, out RaycastHit hitInfo2, m_interactionDistance, ~LayerMask.GetMask("Player")))
+            if(unityService.RayCast(ray, out RaycastHit interactionHit, m_interactionDistance, ~LayerMask.GetMask("Player")))
             {
-                m_ContactPoint = hitInfo2.point;
-                m_TargetTransform = hitInfo2.transform;
+                m_ContactPoint = interactionHit.point;
+                m_TargetTransform = interactionHit.transform;
             }
             else if(m_TargetTransform)
             {
@@ -163,18 +163,18 @@ namespace PlayerComponents
             }
 
 
-            // When the short cast misses, hitInfo2 is default and its transform is null, so the
+            // When the short cast misses, interactionHit is default and its transform is null, so the
             // default crosshair is restored below.
-            if(hitInfo2.transform != null)
+            if(interactionHit.transform != null)
             {
 
-                if(hitInfo2.transform.GetComponent<InteractableObjectBehaviour>() != null 
-                || hitInfo2.transform.GetComponentInParent<Door>() != null)
+                if(interactionHit.transform.GetComponent<InteractableObjectBehaviour>() != null 
+                || interactionHit.transform.GetComponentInParent<Door>() != null)
                 {
                     // A door locked with a key shows the locked crosshair.
-                    if(crosshairImage != null && hitInfo2.transform.GetComponentInParent<Door>() != null 
-                    && hitInfo2.transform.GetComponentInParent<Door>().IsLocked 
-                    && hitInfo2.transform.GetComponentInParent<Door>().IsLockedWithKey)
+                    if(crosshairImage != null && interactionHit.transform.GetComponentInParent<Door>() != null 
+                    && interactionHit.transform.GetComponentInParent<Door>().IsLocked 
+                    && interactionHit.transform.GetComponentInParent<Door>().IsLockedWithKey)
                     {
                         crosshairImage.sprite = LockedDoorCrosshair;
                         crosshairImage.color = new Color(crosshairImage.color.r, crosshairImage.color.g, crosshairImage.color.b, 1f);

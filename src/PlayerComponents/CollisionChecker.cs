@@ -124,10 +124,10 @@ namespace PlayerComponents
                 m_collisionHitInfo.normal.x * (-sine) + m_collisionHitInfo.normal.z * cosine
             ); 
 
-            float angle = Vector3.Dot(-m_collisionHitInfo.normal, velocity.normalized);
+            float speedFactor = Vector3.Dot(-m_collisionHitInfo.normal, velocity.normalized);
             // A speed factor of 1 − dot; for example, moving head-on gives 0 and a 60° approach
             // gives 0.5.
-            angle = 1 - angle;
+            speedFactor = 1 - speedFactor;
 
             // Moving within 5° of straight into the wall stops all motion.
             if(degree < 5 && degree > -5)
@@ -136,11 +136,11 @@ namespace PlayerComponents
             }
             else if(degree < 0)
             {
-                velocity = modifiedDirectionVector * angle * velocity.magnitude;
+                velocity = modifiedDirectionVector * speedFactor * velocity.magnitude;
             }
             else if(degree > 0)
             {
-                velocity = -modifiedDirectionVector * angle * velocity.magnitude;
+                velocity = -modifiedDirectionVector * speedFactor * velocity.magnitude;
             }
 
             // Casts again along the new direction and recurses while another wall is close.

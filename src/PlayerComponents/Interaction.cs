@@ -78,10 +78,10 @@ namespace PlayerComponents
         private void InteractWithDoor(Door door, Transform cameraTransform, Vector2 force)
         {
             m_IsInteracting = true;
-            Vector3 lastMoveDir = new Vector3(force.x, 0, force.y);
-            lastMoveDir = cameraTransform.TransformDirection(lastMoveDir);
-            lastMoveDir = Vector3.ProjectOnPlane(lastMoveDir, Vector3.up);
-            door.Interact(lastMoveDir, cameraTransform.forward);
+            Vector3 pushForce = new Vector3(force.x, 0, force.y);
+            pushForce = cameraTransform.TransformDirection(pushForce);
+            pushForce = Vector3.ProjectOnPlane(pushForce, Vector3.up);
+            door.Interact(pushForce, cameraTransform.forward);
         }
 
         public void TryToInteract(Transform targetTransform, Transform cameraTransform, Vector2 force)

@@ -231,19 +231,19 @@ namespace PlayerComponents
         /// </summary>
         /// <param name="movementInput">The normalized movement input given by the user, in this case the horizontal and vertical axis</param>
         /// <param name="sprintInput">Boolean, true means the player holding the sprint key.</param>
-        /// <param name="crouchInput">Boolean, true means the player holding the crouch key.</param>
+        /// <param name="isCrouching">Boolean, true means the player is crouching.</param>
         /// <param name="isTired">Boolean, true means the player is out of stamina.</param>
         /// <returns>The total and correct speed for wherever the player is</returns>
-        private Vector3 CalculateVelocity(Vector3 movementInput, bool sprintInput, bool crouchInput, bool isTired)
+        private Vector3 CalculateVelocity(Vector3 movementInput, bool sprintInput, bool isCrouching, bool isTired)
         {
             float speed = 0;
             // Crouching outranks sprinting and also clears the sprint lockout.
-            if (crouchInput)
+            if (isCrouching)
             {
                 speed = m_movementConfig.CrouchSpeed;
                 canSprintAgain = true;
             }
-            else if (sprintInput && !crouchInput)
+            else if (sprintInput && !isCrouching)
             {
                 if (canSprintAgain)
                 {
@@ -263,7 +263,7 @@ namespace PlayerComponents
                     IsSprinting = false;
                 }
             }
-            else if (!sprintInput && !crouchInput)
+            else if (!sprintInput && !isCrouching)
             {
                 speed = m_movementConfig.WalkSpeed;
                 canSprintAgain = true;
