@@ -17,9 +17,9 @@ public class AttackState : MonsterState
 
     }
 
-    public override void GetCurrentMonster(Monster monster)
+    public override void SetCurrentMonster(Monster monster)
     {
-        base.GetCurrentMonster(monster);
+        base.SetCurrentMonster(monster);
     }
 
     #endregion // ATTACK STATE METHODS

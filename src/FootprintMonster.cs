@@ -53,7 +53,7 @@ public class FootprintMonster : Monster
         }
         for (int j = 0; j < footprintList.Count; j++)
         {
-            Destroy(footprintList[j].gameObject);
+            Destroy(footprintList[j]);
         }
         Destroy(gameObject);
     }
@@ -78,7 +78,7 @@ public class FootprintMonster : Monster
     {
         // The angle between the player's facing and the direction from monster to player; above 90
         // degrees the player is facing toward the monster.
-        seeingAngle = Vector3.Angle(player.position - transform.position, player.transform.forward);
+        seeingAngle = Vector3.Angle(player.position - transform.position, player.forward);
 
         LineOfSight();
 
@@ -115,11 +115,10 @@ public class FootprintMonster : Monster
     /// </summary>
     private void LineOfSight()
     {
-        Vector3 thisPosition = new Vector3(transform.position.x, transform.position.y, transform.position.z);
         // The target is raised 0.4 so the line does not end at the player's feet.
-        Vector3 playerPosition = new Vector3(player.transform.position.x, player.transform.position.y + 0.4f, player.transform.position.z);
+        Vector3 playerPosition = new Vector3(player.position.x, player.position.y + 0.4f, player.position.z);
 
-        if (Physics.Linecast(thisPosition, playerPosition, out RaycastHit hit))
+        if (Physics.Linecast(transform.position, playerPosition, out RaycastHit hit))
         {
             if (hit.collider.CompareTag("Player") && seeingAngle > 90f)
             {
@@ -141,13 +140,11 @@ public class FootprintMonster : Monster
     /// </summary>
     private void TimerForSpawningFootprints()
     {
-        timerTime += 1 * Time.deltaTime;
+        timerTime += Time.deltaTime;
 
         if (hasGotRandomValue == false)
         {
-            float tempFloat = 0.16f;
-            float tempFloatTwo = 0.32f;
-            spawnTime = UnityEngine.Random.Range(tempFloat, tempFloatTwo);
+            spawnTime = UnityEngine.Random.Range(0.16f, 0.32f);
             hasGotRandomValue = true;
         }
 
@@ -162,10 +159,10 @@ public class FootprintMonster : Monster
             rightLocation = this.gameObject.transform.GetChild(0).position;
             rotation = new Vector3(transform.eulerAngles.x, transform.eulerAngles.y + 180f, rotationQ.z);
 
-            var footstepClip = Managers.Instance.m_GameManager.monstersAssetBundle.LoadAsset("FootStepL_05") as GameObject;
+            var footprintPrefab = Managers.Instance.m_GameManager.monstersAssetBundle.LoadAsset("FootStepL_05") as GameObject;
             // The asset must have at least four children; Range with ints excludes 4, picking one
             // of 0 to 3.
-            var textureToShow = footstepClip.transform.GetChild(UnityEngine.Random.Range(0, 4)).gameObject;
+            var textureToShow = footprintPrefab.transform.GetChild(UnityEngine.Random.Range(0, 4)).gameObject;
 
             GameObject instantiatedFootprint = Instantiate(textureToShow, rightLocation, Quaternion.Euler(rotation));
 
@@ -187,8 +184,8 @@ public class FootprintMonster : Monster
             leftLocation = this.gameObject.transform.GetChild(1).position;
             rotation = new Vector3(transform.eulerAngles.x, transform.eulerAngles.y + 180f, rotationQ.z);
 
-            var footstepClip = Managers.Instance.m_GameManager.monstersAssetBundle.LoadAsset("FootStepR_05") as GameObject;
-            var textureToShow = footstepClip.transform.GetChild(UnityEngine.Random.Range(0, 4)).gameObject;
+            var footprintPrefab = Managers.Instance.m_GameManager.monstersAssetBundle.LoadAsset("FootStepR_05") as GameObject;
+            var textureToShow = footprintPrefab.transform.GetChild(UnityEngine.Random.Range(0, 4)).gameObject;
 
             GameObject instantiatedFootprint = Instantiate(textureToShow, leftLocation, Quaternion.Euler(rotation));
 
@@ -251,7 +248,7 @@ public class FootprintMonster : Monster
 
     private void Movement()
     {
-        movePosition = new Vector3(player.transform.position.x, player.transform.position.y, player.transform.position.z);
+        movePosition = player.position;
         navMeshAgent.SetDestination(movePosition);
     }
 }

@@ -13,8 +13,8 @@ public class IdleState : MonsterState
 
     }
 
-    public override void GetCurrentMonster(Monster monster)
+    public override void SetCurrentMonster(Monster monster)
     {
-        base.GetCurrentMonster(monster);
+        base.SetCurrentMonster(monster);
     }
 }

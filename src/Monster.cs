@@ -89,7 +89,7 @@ public abstract class Monster : MonoBehaviour
         waypointsLoaded = true;
     }
 
-    protected void OnUpdateDoorsID(List<int> doors, int isDeathRoom)
+    protected void OnUpdateDoorsID(List<int> doors, int deathRoomNumber)
     {
         doorIds.Clear();
 
@@ -98,7 +98,7 @@ public abstract class Monster : MonoBehaviour
             doorIds.Add(doors[i]);
         }
 
-        deathRoom = isDeathRoom;
+        deathRoom = deathRoomNumber;
     }
 
     protected void SearchForPlayer(bool roam)

@@ -30,8 +30,8 @@ public class MonsterActionParameters : IDisposable
     {
         Action = action;
         Monster = monster;
-        Location = new Vector3(0.0f,0.0f,0.0f);
-        Rotation = new Vector3(0.0f, 0.0f, 0.0f);
+        Location = Vector3.zero;
+        Rotation = Vector3.zero;
         IsIdleState = true;
     }
 

@@ -90,7 +90,7 @@ public class MonsterDeathroomChecker : MonoBehaviour
         {
             if (!Doors[i].GetComponent<Door>().IsCompletelyClosed)
             {
-                Opendoors.Add(Doors[i].gameObject);
+                Opendoors.Add(Doors[i]);
             }
         }
 

@@ -31,7 +31,7 @@ public class MonsterManager
             else
             {
                 //See if a monster of this type already exists
-                bool found = Monsters.Any(MyObject => MyObject.name.ToLower() == monsterName);
+                bool found = Monsters.Any(monster => monster.name.ToLower() == monsterName);
                 //Spawn one if not
                 if (!found)
                 {
@@ -41,9 +41,9 @@ public class MonsterManager
                 {
                     for (int i = 0; i < Monsters.Count; ++i)
                     {
-                        if (Monsters[i].gameObject.name.ToLower() == monsterName)
+                        if (Monsters[i].name.ToLower() == monsterName)
                         {
-                            Monsters[i].gameObject.SetActive(true);
+                            Monsters[i].SetActive(true);
                             // The old lady is moved by transform and restored to full alpha. The
                             // others use NavMeshAgent.Warp so the agent stays on the navmesh.
                             if (parameters.Monster == MONSTERS.OLDLADY)
@@ -84,9 +84,9 @@ public class MonsterManager
         {
             for (int i = 0; i < Monsters.Count; ++i)
             {
-                if (Monsters[i].gameObject.name.ToLower() == monsterName)
+                if (Monsters[i].name.ToLower() == monsterName)
                 {
-                    Monsters[i].gameObject.SetActive(false);
+                    Monsters[i].SetActive(false);
                 }
             }
         }

@@ -1,5 +1,5 @@
 /// <summary>
-/// Base state; currentMonster stays null until GetCurrentMonster is called.
+/// Base state; currentMonster stays null until SetCurrentMonster is called.
 /// </summary>
 public abstract class MonsterState
 {
@@ -20,7 +20,7 @@ public abstract class MonsterState
 
     }
 
-    public virtual void GetCurrentMonster(Monster monster)
+    public virtual void SetCurrentMonster(Monster monster)
     {
         currentMonster = monster;
     }

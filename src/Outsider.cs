@@ -81,12 +81,10 @@ public class Outsider : Monster
             // Both line ends sit 1.6 units above the pivots. The first collider crossing that line
             // decides sight.
             Vector3 rayPosition = new Vector3(transform.position.x, transform.position.y + 1.6f, transform.position.z);
-            Vector3 playerRayPosition = new Vector3(player.transform.position.x, player.transform.position.y + 1.6f, player.transform.position.z);
-
-            Vector3 direction = playerRayPosition;
+            Vector3 playerRayPosition = new Vector3(player.position.x, player.position.y + 1.6f, player.position.z);
 
             //for debugging purpose
-            Debug.DrawLine(rayPosition, direction, Color.red);
+            Debug.DrawLine(rayPosition, playerRayPosition, Color.red);
 
             // hit is a field. It is read again below for damage and for ending the search.
             if (Physics.Linecast(rayPosition, playerRayPosition, out hit))
@@ -322,15 +320,15 @@ public class Outsider : Monster
         //when the monster has reached it's waypointlimit it will set a new navmesh to the room the monster is in atm
         for (int i = 0; i < Managers.Instance.m_GameManager.Doors.Count; i++)
         {
-            GameObject gameObject = Managers.Instance.m_GameManager.Doors[i].gameObject;
+            GameObject doorObject = Managers.Instance.m_GameManager.Doors[i];
 
             for (int j = 0; j < doorIds.Count; j++)
             {
                 // Only open doors whose ObjectID is in doorIds are kept. A door matching several
                 // ids is added once per match.
-                if (gameObject != null && !gameObject.GetComponent<Door>().IsClosed && doorIds[j] == gameObject.GetComponent<Door>().ObjectID)
+                if (doorObject != null && !doorObject.GetComponent<Door>().IsClosed && doorIds[j] == doorObject.GetComponent<Door>().ObjectID)
                 {
-                    tmpDoorList.Add(gameObject);
+                    tmpDoorList.Add(doorObject);
                 }
             }
         }
@@ -404,11 +402,11 @@ public class Outsider : Monster
         {
             for (int i = 0; i < doors.Length; i++)
             {
-                GameObject door = doors[i].gameObject;
+                GameObject doorObject = doors[i];
 
-                GameObject effect = Instantiate(DoorBugEffect, door.transform.position, door.transform.localRotation);
+                GameObject effect = Instantiate(DoorBugEffect, doorObject.transform.position, doorObject.transform.localRotation);
                 effect.GetComponent<ParticleSystem>().Play();
-                Managers.Instance.m_AudioManager.Play3DAudio("event:/SFX/Monsters/Outsider/BUGS_FLYING_ON_DOOR", door.transform.position, true); //play BUGS_FLYING_ON_DOOR sound
+                Managers.Instance.m_AudioManager.Play3DAudio("event:/SFX/Monsters/Outsider/BUGS_FLYING_ON_DOOR", doorObject.transform.position, true); //play BUGS_FLYING_ON_DOOR sound
 
                 //Destroy the effect
                 Destroy(effect, 3.0f);

@@ -20,9 +20,9 @@ public class RoamState : MonsterState
 
     }
 
-    public override void GetCurrentMonster(Monster monster)
+    public override void SetCurrentMonster(Monster monster)
     {
-        base.GetCurrentMonster(monster);
+        base.SetCurrentMonster(monster);
     }
 
     #endregion // ROAM STATE METHODS

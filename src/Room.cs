@@ -24,7 +24,7 @@ public class Room : MonoBehaviour
 		Layouts [(int)layout].SetActive (true);
 		for (int i = 0; i < Layouts.Length; ++i) {
 			if (Layouts [i] != null && i != (int)layout) {
-				Layouts [i].gameObject.SetActive (false);
+				Layouts [i].SetActive (false);
 			}
 		}
 	}

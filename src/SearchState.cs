@@ -22,9 +22,9 @@ public class SearchState : MonsterState
 
     }
 
-    public override void GetCurrentMonster(Monster monster)
+    public override void SetCurrentMonster(Monster monster)
     {
-        base.GetCurrentMonster(monster);
+        base.SetCurrentMonster(monster);
     }
 
     #endregion // SEARCH STATE METHODS

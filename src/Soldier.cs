@@ -206,10 +206,10 @@ public class Soldier : Monster
         // Converts the serialized bullet indices into counts of bullets left, since bulletAmount
         // counts down from 8. With start 1 and stop 6, hits land while bulletAmount is between 3
         // and 8.
-        int bulletStartToHitPlayer = 9 - this.bulletStartToHitPlayer;
-        int bulletStopToHitPlayer = 9 - this.bulletStopToHitPlayer;
+        int maxBulletsLeftToHit = 9 - bulletStartToHitPlayer;
+        int minBulletsLeftToHit = 9 - bulletStopToHitPlayer;
 
-        shootDirection = (player.transform.position - bulletSpawnPoint.transform.position).normalized;
+        shootDirection = (player.position - bulletSpawnPoint.position).normalized;
         
         RaycastHit hit;
 
@@ -223,7 +223,7 @@ public class Soldier : Monster
             {
                 if (hit.collider.GetComponent<PlayerBehaviour>().Player != null)
                 {
-                    if (bulletAmount <= bulletStartToHitPlayer && bulletAmount >= bulletStopToHitPlayer)
+                    if (bulletAmount <= maxBulletsLeftToHit && bulletAmount >= minBulletsLeftToHit)
                     {
                         player.GetComponent<PlayerBehaviour>().Player.Status.TakeDamage(gunDamage);
                     }

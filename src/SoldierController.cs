@@ -40,8 +40,6 @@ public class SoldierController
     /// </summary>
     public bool HasNoObstacleBetweenBulletSpawnPointAndPlayer(Vector3 bulletSpawnPosition, Vector3 playerPosition)
     {
-        float distance = Vector3.Distance(bulletSpawnPosition, playerPosition);
-
         RaycastHit hit;
 
         Vector3 direction = (playerPosition - bulletSpawnPosition).normalized;

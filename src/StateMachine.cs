@@ -27,7 +27,7 @@ public class StateMachine
         if (CurrentState != null)
         {
             // The monster must be bound before Enter, because Enter reads currentMonster.
-            CurrentState.GetCurrentMonster(monster);
+            CurrentState.SetCurrentMonster(monster);
             CurrentState.Enter();
         }
     }

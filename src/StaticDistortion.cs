@@ -40,10 +40,9 @@ public class StaticDistortion : MonoBehaviour
 		RenderTexture temp = textures[0] = RenderTexture.GetTemporary(source.width, source.height);
 		// Set Source Vals
 		Graphics.Blit(source, temp, staticDistortion, 0);
-		RenderTexture currentTexture = temp;
 		// Blit results
 		staticDistortion.SetTexture("_SourceTex", source);
-		Graphics.Blit(currentTexture, destination, staticDistortion, 0);
+		Graphics.Blit(temp, destination, staticDistortion, 0);
 		// Release textures from memory
 		RenderTexture.ReleaseTemporary(temp);
 
