@@ -1,4 +1,4 @@
-// One short test for each job of ../shared/JOBS.md, driven as the start drives the game.
+// One short test for each thing the game offers, driven as the start drives the game.
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -8,7 +8,7 @@ using Xunit;
 public class JobTests : GameTest
 {
     [Fact]
-    public void Job01_Start_ShowsMainMenuWithMusicAndDefaults()
+    public void Start_ShowsMainMenuWithMusicAndDefaults()
     {
         Assert.Equal(new[] { "MainMenu" }, OpenPanels);
         Assert.Equal(1, Started("event:/Music/MAIN_MENU"));
@@ -19,7 +19,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job02_NewGame_LoadsTheLevelAndOpensHud()
+    public void NewGame_LoadsTheLevelAndOpensHud()
     {
         Click("Play");
         Assert.True(Until(() => IsOpen("LoadingScreen")));
@@ -31,7 +31,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job03_MoveAndLook_WalksTurnsAndPlaysWoodFootsteps()
+    public void MoveAndLook_WalksTurnsAndPlaysWoodFootsteps()
     {
         NewGame();
         Vector3 start = PlayerObject.transform.position;
@@ -45,7 +45,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job04_Note_OpensNoteViewWithTextAndCloses()
+    public void Note_OpensNoteViewWithTextAndCloses()
     {
         NewGame();
         TakeObject("Note");
@@ -60,7 +60,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job05_KeysAndDoors_KeyUnlocksTheDoorWhichSwings()
+    public void KeysAndDoors_KeyUnlocksTheDoorWhichSwings()
     {
         NewGame();
         Door door = Find("Door_Locked").GetComponent<Door>();
@@ -82,7 +82,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job06_Flashlight_PickedUpAndToggled()
+    public void Flashlight_PickedUpAndToggled()
     {
         NewGame();
         TakeObject("Interactables/Flashlight");
@@ -95,7 +95,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job08_Checkpoint_SavesAndOffersRestart()
+    public void Checkpoint_SavesAndOffersRestart()
     {
         NewGame();
         TakeObject("Key");
@@ -108,7 +108,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job09_Continue_RestoresTheCheckpoint()
+    public void Continue_RestoresTheCheckpoint()
     {
         NewGame();
         TakeObject("Key");
@@ -124,7 +124,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job10_Pause_StopsTimeAndResumes()
+    public void Pause_StopsTimeAndResumes()
     {
         NewGame();
         Press("Cancel");
@@ -139,7 +139,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job11_Options_AcceptWritesAndAppliesGameplaySettings()
+    public void Options_AcceptWritesAndAppliesGameplaySettings()
     {
         Click("Options");
         Click("Gameplay");
@@ -153,7 +153,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job12_Credits_LoadsTheOutro()
+    public void Credits_LoadsTheOutro()
     {
         Click("Credits");
         Assert.True(Until(() => IsOpen("LoadingScreen") && State == GAME_STATE.LOADING_SCREEN, 3));
@@ -162,7 +162,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job13_Exit_ConfirmYesQuits()
+    public void Exit_ConfirmYesQuits()
     {
         Click("Exit");
         Assert.True(IsOpen("ConfirmExit"));
@@ -171,7 +171,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job14_Death_OpensDeathScreenAndLoadGameRestarts()
+    public void Death_OpensDeathScreenAndLoadGameRestarts()
     {
         NewGame();
         ReachCheckpoint();
@@ -187,7 +187,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job07_TriggerObjects_RunTheirComponentsOnce()
+    public void TriggerObjects_RunTheirComponentsOnce()
     {
         NewGame();
         Teleport(new Vector3(-3, 0.05f, -6));
@@ -201,7 +201,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job15_Outsider_SpawnsSeesThePlayerChasesAndHurts()
+    public void Outsider_SpawnsSeesThePlayerChasesAndHurts()
     {
         NewGame();
         Teleport(new Vector3(0, 0.05f, 2));
@@ -214,7 +214,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job16_Soldier_ChasesAimsAndShootsOnTheAnimationEvent()
+    public void Soldier_ChasesAimsAndShootsOnTheAnimationEvent()
     {
         NewGame();
         Teleport(new Vector3(3, 0.05f, -8.5f));
@@ -230,7 +230,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job17_FootprintMonster_MovesWhileUnseenAndFreezesWhenSeen()
+    public void FootprintMonster_MovesWhileUnseenAndFreezesWhenSeen()
     {
         NewGame();
         Teleport(new Vector3(3, 0.05f, -6));
@@ -249,7 +249,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job18_Ghosts_FadeWithDistanceAndVanishNearby()
+    public void Ghosts_FadeWithDistanceAndVanishNearby()
     {
         NewGame();
         Teleport(new Vector3(-3, 0.05f, -6));
@@ -264,7 +264,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job19_SceneTransitions_EndingFadesToWhiteAndLoads()
+    public void SceneTransitions_EndingFadesToWhiteAndLoads()
     {
         NewGame();
         Teleport(new Vector3(7.5f, 0.05f, -3));
@@ -277,7 +277,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job20_CameraEffects_FollowHealthBrightnessAndLookDistance()
+    public void CameraEffects_FollowHealthBrightnessAndLookDistance()
     {
         NewGame();
         Press("Cancel");
@@ -313,7 +313,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job21_RoomsAndNavigationSources_SwitchLayoutCollectAndSpawnTile()
+    public void RoomsAndNavigationSources_SwitchLayoutCollectAndSpawnTile()
     {
         NewGame();
         Room room = Find("Room_Living").GetComponent<Room>();

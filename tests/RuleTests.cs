@@ -1,4 +1,4 @@
-// Tests of the rules the jobs rest on: event bus, key edges, game states, save file, settings
+// Tests of the rules the game rests on: event bus, key edges, game states, save file, settings
 // file, audio list, keys and doors, stamina and health, room filters, menu navigation.
 using System;
 using System.Collections.Generic;
