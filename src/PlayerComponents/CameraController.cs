@@ -163,8 +163,8 @@ namespace PlayerComponents
             }
 
 
-            // When the short cast misses, interactionHit is default and its transform is null, so the
-            // default crosshair is restored below.
+            // When the short cast misses, interactionHit is default and its transform is null,
+            // so the default crosshair is restored below.
             if(interactionHit.transform != null)
             {
 
